@@ -1,0 +1,1 @@
+namespace TordeTra.Plugins.ReportsManager;

@@ -1,0 +1,7 @@
+namespace TordeTra.Plugins.ReportsManager.Shared.Data
+{
+    public interface IValidatableComponent
+    {
+        string Validate();
+    }
+}
