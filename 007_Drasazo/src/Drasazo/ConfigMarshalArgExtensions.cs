@@ -1,6 +1,5 @@
 namespace Drasazo;
 using System.Text.Json;
-using OnixLabs.Security.Cryptography;
 
 /// <summary>
 /// Provides extended methods for interacting with the `ConfigMarshal` object in native code.

@@ -148,6 +148,8 @@ public class CoreObjectMarshaler : ICustomMarshaler {
 }
 
 
+// A second declaration of ICoreObject (Drasazo.cs holds the one that is built).
+#if false
 /// <summary>
 /// Because this is a ComImport interface, declaration order defines the native vtable slots. New
 /// methods must be appended, and the existing ones must not be reordered or removed. Each overload
@@ -215,3 +217,4 @@ public interface ICoreObject : IBase {
   CoreObjectMarshal CreateChildObject(string type, string name, Arg<ParamsMarshal> objParams, Arg<AdditionalTableCollectionMarshal> addTables, Arg<ParamsMarshal> msgParams, out Errc ec);
   CoreObjectMarshal CreateSlaveObject(string type, string name, Arg<ParamsMarshal> objParams, Arg<AdditionalTableCollectionMarshal> addTables, Arg<ParamsMarshal> msgParams, out Errc ec);
 }
+#endif

@@ -1,7 +1,6 @@
 using System.Net.Http;
 using System.Runtime.InteropServices;
 using System.Collections;
-using OnixLabs.Core.Linq;
 using Array = System.Array;
 using TimeSpan = System.TimeSpan;
 using System.Security.Principal;

@@ -514,3 +514,27 @@ public class MsgParamsEnumeratorMarshal : BaseMarshal, IMsgParamsEnumerator
         return result;
     }
 }
+
+public class MsgParamsMarshaler : ICustomMarshaler
+{
+    private static ICustomMarshaler marshaler = new MsgParamsMarshaler();
+    public static ICustomMarshaler GetInstance(string cookie) => marshaler;
+    public void CleanUpManagedData(object managedObj) { }
+    public void CleanUpNativeData(IntPtr pNativeData) { }
+    public int GetNativeDataSize() => -1;
+    public IntPtr MarshalManagedToNative(object ManagedObj) =>
+        ManagedObj is Arg<MsgParamsMarshal> arg ? arg.marshalObject.InteropPtr : ((MsgParamsMarshal)ManagedObj).InteropPtr;
+    public object MarshalNativeToManaged(IntPtr pNativeData) => new MsgParamsMarshal(pNativeData);
+}
+
+public class MsgParamsEnumeratorMarshaler : ICustomMarshaler
+{
+    private static ICustomMarshaler marshaler = new MsgParamsEnumeratorMarshaler();
+    public static ICustomMarshaler GetInstance(string cookie) => marshaler;
+    public void CleanUpManagedData(object managedObj) { }
+    public void CleanUpNativeData(IntPtr pNativeData) { }
+    public int GetNativeDataSize() => -1;
+    public IntPtr MarshalManagedToNative(object ManagedObj) =>
+        ManagedObj is Arg<MsgParamsEnumeratorMarshal> arg ? arg.marshalObject.InteropPtr : ((MsgParamsEnumeratorMarshal)ManagedObj).InteropPtr;
+    public object MarshalNativeToManaged(IntPtr pNativeData) => new MsgParamsEnumeratorMarshal(pNativeData);
+}

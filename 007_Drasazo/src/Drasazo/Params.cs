@@ -68,6 +68,8 @@ public interface IParams : IBase, IDisposable, IEnumerable<StringMarshal>
     {
         return GetEnumerator();
     }
+
+    public static Guid Iid() => Guid.Parse(((GuidAttribute)Attribute.GetCustomAttribute(typeof(IParams), typeof(GuidAttribute))).Value);
 }
 
 /// <summary>
@@ -363,6 +365,8 @@ public interface IParamsEnumerator : IBase, IDisposable, IEnumerator<StringMarsh
     /// the implementing class stores.
     /// </summary>
     public bool _currentCalled { get; set; }
+
+    public static Guid Iid() => Guid.Parse(((GuidAttribute)Attribute.GetCustomAttribute(typeof(IParamsEnumerator), typeof(GuidAttribute))).Value);
 
     void First(out Errc ec);
     void Next(out Errc ec);

@@ -1,5 +1,3 @@
-using Drasazo.Interop.Standard.Types;
-using Drasazo.Interop.Standard.Interfaces;
 using System;
 using System.Runtime.InteropServices;
 

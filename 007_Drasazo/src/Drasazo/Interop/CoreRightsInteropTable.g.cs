@@ -1,7 +1,6 @@
 using System;
 using Drasazo.Interop;
 using System.Runtime.InteropServices;
-using static Drasazo.Interop.Utils;
 
 namespace Drasazo.Interop
 {

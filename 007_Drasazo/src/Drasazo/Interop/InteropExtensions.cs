@@ -10,14 +10,14 @@ namespace Drasazo.Interop
 	/// handle but rewrites its block with the second table, so native code then sees only that
 	/// table.
 	/// </summary>
-	public class InteropExtensions
+	public static class InteropExtensions
 	{
 		/// <summary>
 		/// Every overload requires the argument to derive from BaseInterfaceImpl. Any other
 		/// implementation throws InvalidCastException at the cast. A null argument passes the cast
 		/// but throws NullReferenceException when Interop is read.
 		/// </summary>
-		public static AdditionalDataMarshal MakeInterop(IAdditionalData iface)
+		public static AdditionalDataMarshal MakeInterop(this IAdditionalData iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -46,7 +46,7 @@ namespace Drasazo.Interop
 		/// Same steps and rules as the IAdditionalData overload; table:
 		/// AdditionalTableCollectionMethodsTable.
 		/// </summary>
-		public static AdditionalTableCollectionMarshal MakeInterop(IAdditionalTableCollection iface)
+		public static AdditionalTableCollectionMarshal MakeInterop(this IAdditionalTableCollection iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -62,7 +62,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: AdditionalTableCollectionEnumeratorMethodsTable.
 		/// </summary>
-		public static AdditionalTableCollectionEnumeratorMarshal MakeInterop(IAdditionalTableCollectionEnumerator iface)
+		public static AdditionalTableCollectionEnumeratorMarshal MakeInterop(this IAdditionalTableCollectionEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -78,7 +78,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: BinaryMethodsTable.
 		/// </summary>
-		public static BinaryMarshal MakeInterop(IBinary iface)
+		public static BinaryMarshal MakeInterop(this IBinary iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -94,7 +94,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ComputerMethodsTable.
 		/// </summary>
-		public static ComputerMarshal MakeInterop(IComputer iface)
+		public static ComputerMarshal MakeInterop(this IComputer iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -110,7 +110,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ComputerCollectionMethodsTable.
 		/// </summary>
-		public static ComputerCollectionMarshal MakeInterop(IComputerCollection iface)
+		public static ComputerCollectionMarshal MakeInterop(this IComputerCollection iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -126,7 +126,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ComputerCollectionEnumeratorMethodsTable.
 		/// </summary>
-		public static ComputerCollectionEnumeratorMarshal MakeInterop(IComputerCollectionEnumerator iface)
+		public static ComputerCollectionEnumeratorMarshal MakeInterop(this IComputerCollectionEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -142,7 +142,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ConfigMethodsTable.
 		/// </summary>
-		public static ConfigMarshal MakeInterop(IConfig iface)
+		public static ConfigMarshal MakeInterop(this IConfig iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -158,7 +158,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: CoreMethodsTable.
 		/// </summary>
-		public static CoreMarshal MakeInterop(ICore iface)
+		public static CoreMarshal MakeInterop(this ICore iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -174,7 +174,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: CoreObjectMethodsTable.
 		/// </summary>
-		public static CoreObjectMarshal MakeInterop(ICoreObject iface)
+		public static CoreObjectMarshal MakeInterop(this ICoreObject iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -190,7 +190,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: CoreRightsMethodsTable.
 		/// </summary>
-		public static CoreRightsMarshal MakeInterop(ICoreRights iface)
+		public static CoreRightsMarshal MakeInterop(this ICoreRights iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -206,7 +206,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: DbMethodsTable.
 		/// </summary>
-		public static DbMarshal MakeInterop(IDb iface)
+		public static DbMarshal MakeInterop(this IDb iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -222,7 +222,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: DbRecordsetMethodsTable.
 		/// </summary>
-		public static DbRecordsetMarshal MakeInterop(IDbRecordset iface)
+		public static DbRecordsetMarshal MakeInterop(this IDbRecordset iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -238,7 +238,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: DbRecordsetEnumeratorMethodsTable.
 		/// </summary>
-		public static DbRecordsetEnumeratorMarshal MakeInterop(IDbRecordsetEnumerator iface)
+		public static DbRecordsetEnumeratorMarshal MakeInterop(this IDbRecordsetEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -254,7 +254,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: FileStreamMethodsTable.
 		/// </summary>
-		public static FileStreamMarshal MakeInterop(IFileStream iface)
+		public static FileStreamMarshal MakeInterop(this IFileStream iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -270,7 +270,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: IncidentMethodsTable.
 		/// </summary>
-		public static IncidentMarshal MakeInterop(IIncident iface)
+		public static IncidentMarshal MakeInterop(this IIncident iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -286,7 +286,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: IncidentCollectionMethodsTable.
 		/// </summary>
-		public static IncidentCollectionMarshal MakeInterop(IIncidentCollection iface)
+		public static IncidentCollectionMarshal MakeInterop(this IIncidentCollection iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -302,7 +302,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: IncidentCollectionEnumeratorMethodsTable.
 		/// </summary>
-		public static IncidentCollectionEnumeratorMarshal MakeInterop(IIncidentCollectionEnumerator iface)
+		public static IncidentCollectionEnumeratorMarshal MakeInterop(this IIncidentCollectionEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -318,7 +318,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: IncidentTypeMethodsTable.
 		/// </summary>
-		public static IncidentTypeMarshal MakeInterop(IIncidentType iface)
+		public static IncidentTypeMarshal MakeInterop(this IIncidentType iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -334,7 +334,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: IncidentTypeCollectionMethodsTable.
 		/// </summary>
-		public static IncidentTypeCollectionMarshal MakeInterop(IIncidentTypeCollection iface)
+		public static IncidentTypeCollectionMarshal MakeInterop(this IIncidentTypeCollection iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -350,7 +350,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: IncidentTypeCollectionEnumeratorMethodsTable.
 		/// </summary>
-		public static IncidentTypeCollectionEnumeratorMarshal MakeInterop(IIncidentTypeCollectionEnumerator iface)
+		public static IncidentTypeCollectionEnumeratorMarshal MakeInterop(this IIncidentTypeCollectionEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -366,7 +366,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: LinkMethodsTable.
 		/// </summary>
-		public static LinkMarshal MakeInterop(ILink iface)
+		public static LinkMarshal MakeInterop(this ILink iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -382,7 +382,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: LinkChainMethodsTable.
 		/// </summary>
-		public static LinkChainMarshal MakeInterop(ILinkChain iface)
+		public static LinkChainMarshal MakeInterop(this ILinkChain iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -398,7 +398,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: LinkChainEnumeratorMethodsTable.
 		/// </summary>
-		public static LinkChainEnumeratorMarshal MakeInterop(ILinkChainEnumerator iface)
+		public static LinkChainEnumeratorMarshal MakeInterop(this ILinkChainEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -414,7 +414,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: LinkChainCollectionMethodsTable.
 		/// </summary>
-		public static LinkChainCollectionMarshal MakeInterop(ILinkChainCollection iface)
+		public static LinkChainCollectionMarshal MakeInterop(this ILinkChainCollection iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -430,7 +430,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: LinkChainCollectionEnumeratorMethodsTable.
 		/// </summary>
-		public static LinkChainCollectionEnumeratorMarshal MakeInterop(ILinkChainCollectionEnumerator iface)
+		public static LinkChainCollectionEnumeratorMarshal MakeInterop(this ILinkChainCollectionEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -446,7 +446,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: LinkChainElementMethodsTable.
 		/// </summary>
-		public static LinkChainElementMarshal MakeInterop(ILinkChainElement iface)
+		public static LinkChainElementMarshal MakeInterop(this ILinkChainElement iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -462,7 +462,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: LinksMethodsTable.
 		/// </summary>
-		public static LinksMarshal MakeInterop(ILinks iface)
+		public static LinksMarshal MakeInterop(this ILinks iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -478,7 +478,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: LinksEnumeratorMethodsTable.
 		/// </summary>
-		public static LinksEnumeratorMarshal MakeInterop(ILinksEnumerator iface)
+		public static LinksEnumeratorMarshal MakeInterop(this ILinksEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -494,7 +494,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: LoopCallableMethodsTable.
 		/// </summary>
-		public static LoopCallableMarshal MakeInterop(ILoopCallable iface)
+		public static LoopCallableMarshal MakeInterop(this ILoopCallable iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -510,7 +510,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ManagedAssemblyLoggerMethodsTable.
 		/// </summary>
-		public static ManagedAssemblyLoggerMarshal MakeInterop(IManagedAssemblyLogger iface)
+		public static ManagedAssemblyLoggerMarshal MakeInterop(this IManagedAssemblyLogger iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -526,7 +526,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ManagedAssemblyTerminatorMethodsTable.
 		/// </summary>
-		public static ManagedAssemblyTerminatorMarshal MakeInterop(IManagedAssemblyTerminator iface)
+		public static ManagedAssemblyTerminatorMarshal MakeInterop(this IManagedAssemblyTerminator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -542,7 +542,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: MessageGroupMethodsTable.
 		/// </summary>
-		public static MessageGroupMarshal MakeInterop(IMessageGroup iface)
+		public static MessageGroupMarshal MakeInterop(this IMessageGroup iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -558,7 +558,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: MessageGroupCollectionMethodsTable.
 		/// </summary>
-		public static MessageGroupCollectionMarshal MakeInterop(IMessageGroupCollection iface)
+		public static MessageGroupCollectionMarshal MakeInterop(this IMessageGroupCollection iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -574,7 +574,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: MessageGroupCollectionEnumeratorMethodsTable.
 		/// </summary>
-		public static MessageGroupCollectionEnumeratorMarshal MakeInterop(IMessageGroupCollectionEnumerator iface)
+		public static MessageGroupCollectionEnumeratorMarshal MakeInterop(this IMessageGroupCollectionEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -590,7 +590,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: MsgMethodsTable.
 		/// </summary>
-		public static MsgMarshal MakeInterop(IMsg iface)
+		public static MsgMarshal MakeInterop(this IMsg iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -606,7 +606,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: MsgDescriptionMethodsTable.
 		/// </summary>
-		public static MsgDescriptionMarshal MakeInterop(IMsgDescription iface)
+		public static MsgDescriptionMarshal MakeInterop(this IMsgDescription iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -622,7 +622,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: MsgDescriptionCollectionMethodsTable.
 		/// </summary>
-		public static MsgDescriptionCollectionMarshal MakeInterop(IMsgDescriptionCollection iface)
+		public static MsgDescriptionCollectionMarshal MakeInterop(this IMsgDescriptionCollection iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -638,7 +638,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: MsgDescriptionCollectionEnumeratorMethodsTable.
 		/// </summary>
-		public static MsgDescriptionCollectionEnumeratorMarshal MakeInterop(IMsgDescriptionCollectionEnumerator iface)
+		public static MsgDescriptionCollectionEnumeratorMarshal MakeInterop(this IMsgDescriptionCollectionEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -654,7 +654,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: MsgParamsMethodsTable.
 		/// </summary>
-		public static MsgParamsMarshal MakeInterop(IMsgParams iface)
+		public static MsgParamsMarshal MakeInterop(this IMsgParams iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -670,7 +670,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: MsgParamsEnumeratorMethodsTable.
 		/// </summary>
-		public static MsgParamsEnumeratorMarshal MakeInterop(IMsgParamsEnumerator iface)
+		public static MsgParamsEnumeratorMarshal MakeInterop(this IMsgParamsEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -687,14 +687,14 @@ namespace Drasazo.Interop
 		/// Each call wraps the text in a new DrasazoString, so two calls with equal text produce
 		/// separate objects rather than sharing one.
 		/// </summary>
-		public static StringMarshal MakeInteropString(string str)
+		public static StringMarshal MakeInteropString(this string str)
 		{
 			IString String = new DrasazoString(str);
 			// The string goes through the IString overload, which differs from the others in how
 			// it writes the block.
 			return MakeInterop(String);
 		}
-		public static StringMarshal MakeInterop(IString iface)
+		public static StringMarshal MakeInterop(this IString iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -713,7 +713,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ObjectCollectionMethodsTable.
 		/// </summary>
-		public static ObjectCollectionMarshal MakeInterop(IObjectCollection iface)
+		public static ObjectCollectionMarshal MakeInterop(this IObjectCollection iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -729,7 +729,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ObjectCollectionEnumeratorMethodsTable.
 		/// </summary>
-		public static ObjectCollectionEnumeratorMarshal MakeInterop(IObjectCollectionEnumerator iface)
+		public static ObjectCollectionEnumeratorMarshal MakeInterop(this IObjectCollectionEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -745,7 +745,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ObjectExtMethodsTable.
 		/// </summary>
-		public static ObjectExtMarshal MakeInterop(IObjectExt iface)
+		public static ObjectExtMarshal MakeInterop(this IObjectExt iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -761,7 +761,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ObjectExtCollectionMethodsTable.
 		/// </summary>
-		public static ObjectExtCollectionMarshal MakeInterop(IObjectExtCollection iface)
+		public static ObjectExtCollectionMarshal MakeInterop(this IObjectExtCollection iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -777,7 +777,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ObjectExtCollectionEnumeratorMethodsTable.
 		/// </summary>
-		public static ObjectExtCollectionEnumeratorMarshal MakeInterop(IObjectExtCollectionEnumerator iface)
+		public static ObjectExtCollectionEnumeratorMarshal MakeInterop(this IObjectExtCollectionEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -793,7 +793,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ObjPathMethodsTable.
 		/// </summary>
-		public static ObjPathMarshal MakeInterop(IObjPath iface)
+		public static ObjPathMarshal MakeInterop(this IObjPath iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -809,7 +809,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ObjPathEnumeratorMethodsTable.
 		/// </summary>
-		public static ObjPathEnumeratorMarshal MakeInterop(IObjPathEnumerator iface)
+		public static ObjPathEnumeratorMarshal MakeInterop(this IObjPathEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -825,7 +825,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ObjPathCollectionMethodsTable.
 		/// </summary>
-		public static ObjPathCollectionMarshal MakeInterop(IObjPathCollection iface)
+		public static ObjPathCollectionMarshal MakeInterop(this IObjPathCollection iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -841,7 +841,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ObjPathCollectionEnumeratorMethodsTable.
 		/// </summary>
-		public static ObjPathCollectionEnumeratorMarshal MakeInterop(IObjPathCollectionEnumerator iface)
+		public static ObjPathCollectionEnumeratorMarshal MakeInterop(this IObjPathCollectionEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -857,7 +857,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ObjPathEntryMethodsTable.
 		/// </summary>
-		public static ObjPathEntryMarshal MakeInterop(IObjPathEntry iface)
+		public static ObjPathEntryMarshal MakeInterop(this IObjPathEntry iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -873,7 +873,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ParamsMethodsTable.
 		/// </summary>
-		public static ParamsMarshal MakeInterop(IParams iface)
+		public static ParamsMarshal MakeInterop(this IParams iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -889,7 +889,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ParamsEnumeratorMethodsTable.
 		/// </summary>
-		public static ParamsEnumeratorMarshal MakeInterop(IParamsEnumerator iface)
+		public static ParamsEnumeratorMarshal MakeInterop(this IParamsEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -905,7 +905,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ParamsCollectionMethodsTable.
 		/// </summary>
-		public static ParamsCollectionMarshal MakeInterop(IParamsCollection iface)
+		public static ParamsCollectionMarshal MakeInterop(this IParamsCollection iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -921,7 +921,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: ParamsCollectionEnumeratorMethodsTable.
 		/// </summary>
-		public static ParamsCollectionEnumeratorMarshal MakeInterop(IParamsCollectionEnumerator iface)
+		public static ParamsCollectionEnumeratorMarshal MakeInterop(this IParamsCollectionEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -937,7 +937,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: SqlParamsMethodsTable.
 		/// </summary>
-		public static SqlParamsMarshal MakeInterop(ISqlParams iface)
+		public static SqlParamsMarshal MakeInterop(this ISqlParams iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -953,7 +953,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: StateInfoMethodsTable.
 		/// </summary>
-		public static StateInfoMarshal MakeInterop(IStateInfo iface)
+		public static StateInfoMarshal MakeInterop(this IStateInfo iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -969,7 +969,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: StatesMethodsTable.
 		/// </summary>
-		public static StatesMarshal MakeInterop(IStates iface)
+		public static StatesMarshal MakeInterop(this IStates iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -985,7 +985,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: StatesGroupMethodsTable.
 		/// </summary>
-		public static StatesGroupMarshal MakeInterop(IStatesGroup iface)
+		public static StatesGroupMarshal MakeInterop(this IStatesGroup iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -1001,7 +1001,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: StatesGroupEnumeratorMethodsTable.
 		/// </summary>
-		public static StatesGroupEnumeratorMarshal MakeInterop(IStatesGroupEnumerator iface)
+		public static StatesGroupEnumeratorMarshal MakeInterop(this IStatesGroupEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -1017,7 +1017,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: StatesGroupsMethodsTable.
 		/// </summary>
-		public static StatesGroupsMarshal MakeInterop(IStatesGroups iface)
+		public static StatesGroupsMarshal MakeInterop(this IStatesGroups iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -1033,7 +1033,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: StatesGroupsEnumeratorMethodsTable.
 		/// </summary>
-		public static StatesGroupsEnumeratorMarshal MakeInterop(IStatesGroupsEnumerator iface)
+		public static StatesGroupsEnumeratorMarshal MakeInterop(this IStatesGroupsEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -1049,7 +1049,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: StringCollectionMethodsTable.
 		/// </summary>
-		public static StringCollectionMarshal MakeInterop(IStringCollection iface)
+		public static StringCollectionMarshal MakeInterop(this IStringCollection iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -1065,7 +1065,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: StringCollectionEnumeratorMethodsTable.
 		/// </summary>
-		public static StringCollectionEnumeratorMarshal MakeInterop(IStringCollectionEnumerator iface)
+		public static StringCollectionEnumeratorMarshal MakeInterop(this IStringCollectionEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -1081,7 +1081,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: StringTableMethodsTable.
 		/// </summary>
-		public static StringTableMarshal MakeInterop(IStringTable iface)
+		public static StringTableMarshal MakeInterop(this IStringTable iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -1097,7 +1097,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: StringTableEnumeratorMethodsTable.
 		/// </summary>
-		public static StringTableEnumeratorMarshal MakeInterop(IStringTableEnumerator iface)
+		public static StringTableEnumeratorMarshal MakeInterop(this IStringTableEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -1113,7 +1113,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: TransactExecMethodsTable.
 		/// </summary>
-		public static TransactExecMarshal MakeInterop(ITransactExec iface)
+		public static TransactExecMarshal MakeInterop(this ITransactExec iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -1129,7 +1129,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: UiComponentsEventsMethodsTable.
 		/// </summary>
-		public static UiComponentsEventsMarshal MakeInterop(IUiComponentsEvents iface)
+		public static UiComponentsEventsMarshal MakeInterop(this IUiComponentsEvents iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -1145,7 +1145,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: UiComponentsFactoryMethodsTable.
 		/// </summary>
-		public static UiComponentsFactoryMarshal MakeInterop(IUiComponentsFactory iface)
+		public static UiComponentsFactoryMarshal MakeInterop(this IUiComponentsFactory iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -1161,7 +1161,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: UuidCollectionMethodsTable.
 		/// </summary>
-		public static UuidCollectionMarshal MakeInterop(IUuidCollection iface)
+		public static UuidCollectionMarshal MakeInterop(this IUuidCollection iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 
@@ -1177,7 +1177,7 @@ namespace Drasazo.Interop
 		/// <summary>
 		/// As the IAdditionalData overload; table: UuidCollectionEnumeratorMethodsTable.
 		/// </summary>
-		public static UuidCollectionEnumeratorMarshal MakeInterop(IUuidCollectionEnumerator iface)
+		public static UuidCollectionEnumeratorMarshal MakeInterop(this IUuidCollectionEnumerator iface)
 		{
 			var temp = (BaseInterfaceImpl)iface;
 

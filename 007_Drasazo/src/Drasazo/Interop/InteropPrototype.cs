@@ -1,7 +1,6 @@
 using System;
 using System.Dynamic;
 using System.Runtime.InteropServices;
-using Drasazo.UITypes;
 
 namespace Drasazo.Interop
 {
