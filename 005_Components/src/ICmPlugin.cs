@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using Components.Detail;
 
 namespace Components
 {

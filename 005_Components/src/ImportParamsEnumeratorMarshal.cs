@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using Drasazo;
 using Components;
 using Components.Interop;
-using static Components.Direction;
 
 namespace Components {
 

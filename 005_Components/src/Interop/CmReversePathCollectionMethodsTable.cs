@@ -47,11 +47,11 @@ public static class CmReversePathCollectionMethodsTable
 
   /// <summary>
   /// GUIDs go out through Drasazo.UUIDMarshaler, which is looked up by its assembly-qualified name
-  /// in TordeTra.Shared. That name must resolve to a loadable type.
+  /// in Drasazo. That name must resolve to a loadable type.
   /// </summary>
   [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
   [return : MarshalAs(UnmanagedType.CustomMarshaler, MarshalType=
-    "Drasazo.UUIDMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+    "Drasazo.UUIDMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
   public delegate GuidMarshal GetTreeIdDelegate(nint interop, out Errc ec);
 
   public static GetTreeIdDelegate _getTreeId = new GetTreeIdDelegate(GetTreeId);
@@ -62,7 +62,7 @@ public static class CmReversePathCollectionMethodsTable
 
   [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
   [return : MarshalAs(UnmanagedType.CustomMarshaler, MarshalType=
-    "Drasazo.StringMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+    "Drasazo.StringMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
   public delegate StringMarshal GetTreeNameDelegate(nint interop, out Errc ec);
 
   public static GetTreeNameDelegate _getTreeName = new GetTreeNameDelegate(GetTreeName);

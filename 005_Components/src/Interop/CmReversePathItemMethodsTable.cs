@@ -28,7 +28,7 @@ public static class CmReversePathItemMethodsTable
 
   [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
   [return : MarshalAs(UnmanagedType.CustomMarshaler, MarshalType=
-    "Drasazo.StringMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+    "Drasazo.StringMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
   public delegate StringMarshal TypeDelegate(nint interop, out Errc ec);
 
   public static TypeDelegate _type = new TypeDelegate(Type);
@@ -39,7 +39,7 @@ public static class CmReversePathItemMethodsTable
 
   [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
   [return : MarshalAs(UnmanagedType.CustomMarshaler, MarshalType=
-    "Drasazo.UUIDMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+    "Drasazo.UUIDMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
   public delegate GuidMarshal IdDelegate(nint interop, out Errc ec);
 
   public static IdDelegate _id = new IdDelegate(Id);

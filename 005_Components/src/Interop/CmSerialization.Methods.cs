@@ -48,18 +48,18 @@ public unsafe static class CmSerializationMethodsTable {
 
 	/// <summary>
 	/// The marshaler is named by an assembly-qualified string. Renaming the type or the
-	/// TordeTra.Shared assembly fails only when the call is marshaled, not at build time.
+	/// Drasazo assembly fails only when the call is marshaled, not at build time.
 	/// </summary>
 	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-	[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.StringMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+	[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.StringMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
 	public delegate StringMarshal GetSourceTypeDelegate(nint interop, out Errc ec);
 
 	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-	[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.UUIDMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+	[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.UUIDMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
 	public delegate GuidMarshal GetSourceIdDelegate(nint interop, out Errc ec);
 
 	[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-	[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.StringMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+	[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.StringMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
 	public delegate StringMarshal GetDataDelegate(nint interop, out Errc ec);
 
 	/// <summary>

@@ -32,11 +32,11 @@ public static class CmVisualActionMethodsTable
 
   /// <summary>
   /// Strings go out through Drasazo.StringMarshaler. The assembly-qualified name must resolve to a
-  /// loadable type in TordeTra.Shared.
+  /// loadable type in Drasazo.
   /// </summary>
   [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
   [return : MarshalAs(UnmanagedType.CustomMarshaler, MarshalType=
-    "Drasazo.StringMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+    "Drasazo.StringMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
   public delegate StringMarshal NameDelegate(nint interop, out Errc ec);
 
   public static NameDelegate _name = new NameDelegate(Name);
@@ -47,7 +47,7 @@ public static class CmVisualActionMethodsTable
 
   [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
   [return : MarshalAs(UnmanagedType.CustomMarshaler, MarshalType=
-    "Drasazo.StringMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+    "Drasazo.StringMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
   public delegate StringMarshal IconPathDelegate(nint interop, out Errc ec);
 
   public static IconPathDelegate _iconPath = new IconPathDelegate(IconPath);

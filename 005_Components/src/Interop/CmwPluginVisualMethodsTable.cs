@@ -16,10 +16,10 @@ namespace Components.Interop
         public delegate uint GetRevisionDelegate(IntPtr interop, out Drasazo.Errc ec);
         /// <summary>
         /// The Drasazo marshalers are named together with their assembly, so they resolve from
-        /// TordeTra.Shared. Renaming that assembly or the marshaler type breaks this marshaling.
+        /// Drasazo. Renaming that assembly or the marshaler type breaks this marshaling.
         /// </summary>
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.StringMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.StringMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
         public delegate Drasazo.StringMarshal GetVersionDelegate(IntPtr interop, out Drasazo.Errc ec);
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         public delegate void OnExitVisualDelegate(IntPtr interop, out Drasazo.Errc ec);
@@ -28,10 +28,10 @@ namespace Components.Interop
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         public delegate void OnDiscardDelegate(IntPtr interop, out Drasazo.Errc ec);
         /// <summary>
-        /// The message is converted by MsgMarshaler from TordeTra.Shared before OnMsg sees it.
+        /// The message is converted by MsgMarshaler from Drasazo before OnMsg sees it.
         /// </summary>
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        public delegate void OnMsgDelegate(IntPtr interop, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.MsgMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")] Drasazo.MsgMarshal msg, out Drasazo.Errc ec);
+        public delegate void OnMsgDelegate(IntPtr interop, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.MsgMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")] Drasazo.MsgMarshal msg, out Drasazo.Errc ec);
         /// <summary>
         /// Both bool results are marshalled as one byte to match a native one-byte bool, not the
         /// four-byte default.

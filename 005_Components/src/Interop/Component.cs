@@ -154,16 +154,16 @@ namespace Components.Interop
         public static uint AddReference(IntPtr i) { return (GCHandle.FromIntPtr(i).Target as IImportLink).AddReference(); }
         public static uint ReleaseReference(IntPtr i) { return (GCHandle.FromIntPtr(i).Target as IImportLink).ReleaseReference(); }
         /// <summary>
-        /// This marshaler is named with its full assembly identity and loaded from TordeTra.Shared by
+        /// This marshaler is named with its full assembly identity and loaded from Drasazo by
         /// that name at run time. Every StringMarshaler and UUIDMarshaler string here must stay in
         /// step with that assembly's name.
         /// </summary>
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.StringMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]        
+        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.StringMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]        
         public delegate Drasazo.StringMarshal GetLinkingTypeDelegate(IntPtr interop, out Drasazo.Errc ec);
         public static Drasazo.StringMarshal GetLinkingType(IntPtr i, out Drasazo.Errc ec) { return (GCHandle.FromIntPtr(i).Target as IImportLink).GetLinkingType(out ec); }
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.UUIDMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]        
+        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.UUIDMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]        
         public delegate Drasazo.GuidMarshal GetLinkingIdDelegate(IntPtr interop, out Drasazo.Errc ec);
         /// <summary>
         /// The interface result is converted explicitly to GuidMarshal before UUIDMarshaler handles
@@ -171,23 +171,23 @@ namespace Components.Interop
         /// </summary>
         public static Drasazo.GuidMarshal GetLinkingId(IntPtr i, out Drasazo.Errc ec) { return (Drasazo.GuidMarshal)(GCHandle.FromIntPtr(i).Target as IImportLink).GetLinkingId(out ec); }
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.StringMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]        
+        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.StringMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]        
         public delegate Drasazo.StringMarshal GetLinkedTypeDelegate(IntPtr interop, out Drasazo.Errc ec);
         public static Drasazo.StringMarshal GetLinkedType(IntPtr i, out Drasazo.Errc ec) { return (GCHandle.FromIntPtr(i).Target as IImportLink).GetLinkedType(out ec); }
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.UUIDMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]        
+        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.UUIDMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]        
         public delegate Drasazo.GuidMarshal GetLinkedIdDelegate(IntPtr interop, out Drasazo.Errc ec);
         public static Drasazo.GuidMarshal GetLinkedId(IntPtr i, out Drasazo.Errc ec) { return (Drasazo.GuidMarshal)(GCHandle.FromIntPtr(i).Target as IImportLink).GetLinkedId(out ec); }
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.StringMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]        
+        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.StringMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]        
         public delegate Drasazo.StringMarshal GetLinkDataDelegate(IntPtr interop, out Drasazo.Errc ec);
         public static Drasazo.StringMarshal GetLinkData(IntPtr i, out Drasazo.Errc ec) { return (GCHandle.FromIntPtr(i).Target as IImportLink).GetLinkData(out ec); }
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.UUIDMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]        
+        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.UUIDMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]        
         public delegate Drasazo.GuidMarshal GetLinkingCompIdDelegate(IntPtr interop, out Drasazo.Errc ec);
         public static Drasazo.GuidMarshal GetLinkingCompId(IntPtr i, out Drasazo.Errc ec) { return (Drasazo.GuidMarshal)(GCHandle.FromIntPtr(i).Target as IImportLink).GetLinkingCompId(out ec); }
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.UUIDMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]        
+        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.UUIDMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]        
         public delegate Drasazo.GuidMarshal GetLinkedCompIdDelegate(IntPtr interop, out Drasazo.Errc ec);
         public static Drasazo.GuidMarshal GetLinkedCompId(IntPtr i, out Drasazo.Errc ec) { return (Drasazo.GuidMarshal)(GCHandle.FromIntPtr(i).Target as IImportLink).GetLinkedCompId(out ec); }
         /// <summary>
@@ -235,7 +235,7 @@ namespace Components.Interop
         public static uint AddReference(IntPtr i) { return (GCHandle.FromIntPtr(i).Target as IImportLinksCollection).AddReference(); }
         public static uint ReleaseReference(IntPtr i) { return (GCHandle.FromIntPtr(i).Target as IImportLinksCollection).ReleaseReference(); }
         /// <summary>
-        /// Unlike the TordeTra.Shared marshalers, this name carries no assembly, so the marshaler
+        /// Unlike the Drasazo marshalers, this name carries no assembly, so the marshaler
         /// type must be found from this assembly.
         /// </summary>
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]

@@ -15,12 +15,12 @@ namespace Components.Interop
         /// corrupt the stack, since the conventions differ there.
         /// </summary>
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        public delegate void SendMessageToPluginDelegate(IntPtr interop, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.MsgMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")] Drasazo.MsgMarshal msg, out Drasazo.Errc ec);
+        public delegate void SendMessageToPluginDelegate(IntPtr interop, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.MsgMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")] Drasazo.MsgMarshal msg, out Drasazo.Errc ec);
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Components.CmProgressDialogMarshaler")]
         public delegate CmProgressDialogMarshal CreateProgressDialogDelegate(IntPtr interop, out Drasazo.Errc ec);
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.StringMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.StringMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
         public delegate Drasazo.StringMarshal GetPluginCurrentNameDelegate(IntPtr interop, out Drasazo.Errc ec);
         /// <summary>
         /// Both strings arrive as null-terminated UTF-8 and are converted to managed strings for

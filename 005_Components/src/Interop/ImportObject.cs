@@ -154,11 +154,11 @@ namespace Components.Interop
 
 		/// <inheritdoc cref="IImportObject.GetTypeI" />
 		[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-		[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.StringMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+		[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.StringMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
 		public delegate StringMarshal																					GetTypeIDelegate(IntPtr interop, out Drasazo.Errc ec);
 		public static GetTypeIDelegate _getType = GetTypeI;
 		/// <summary>
-		/// The result goes through StringMarshaler from the TordeTra.Shared assembly, which is named
+		/// The result goes through StringMarshaler from the Drasazo assembly, which is named
 		/// by a string. Renaming or moving that type fails only at run time, not at compile time.
 		/// </summary>
 		public static Drasazo.StringMarshal GetTypeI(IntPtr i, out Drasazo.Errc ec)
@@ -169,7 +169,7 @@ namespace Components.Interop
 
 		/// <inheritdoc cref="IImportObject.GetId" />
 		[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-		[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.UUIDMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+		[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.UUIDMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
 		public delegate Drasazo.GuidMarshal																			GetIdDelegate(IntPtr interop, out Drasazo.Errc ec);
 		public static GetIdDelegate _getId = GetId;
 		public static Drasazo.GuidMarshal GetId(IntPtr i, out Drasazo.Errc ec)
@@ -182,7 +182,7 @@ namespace Components.Interop
 
 		/// <inheritdoc cref="IImportObject.GetName" />
 		[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-		[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.StringMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+		[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "Drasazo.StringMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
 		public delegate StringMarshal																					GetNameDelegate(IntPtr interop, out Drasazo.Errc ec);
 		public static GetNameDelegate _getName = GetName;
 		public static Drasazo.StringMarshal GetName(IntPtr i, out Drasazo.Errc ec)

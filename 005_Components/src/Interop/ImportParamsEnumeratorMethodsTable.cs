@@ -25,7 +25,7 @@ public static class ImportParamsEnumeratorMethodsTable {
  public delegate bool EofDelegate(IntPtr interop, out Errc ec);
 
 [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.StringMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.StringMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
  public delegate StringMarshal CurrentDelegate(IntPtr interop, out Errc ec);
 
 public static GuidMarshal Iid(){

@@ -39,11 +39,11 @@ public static class ImportParamsMethodsTable {
 /// Renaming or moving StringMarshaler or its assembly is not caught by the compiler.
 /// </summary>
 [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.StringMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.StringMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
  public delegate StringMarshal GetStringDelegate(IntPtr interop,[MarshalAs(UnmanagedType.LPUTF8Str)] string name, out Errc ec);
 
 [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.UUIDMarshaler, TordeTra.Shared, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
+[return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="Drasazo.UUIDMarshaler, Drasazo, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null")]
  public delegate GuidMarshal GetUuidDelegate(IntPtr interop,[MarshalAs(UnmanagedType.LPUTF8Str)] string name, out Errc ec);
 
 /// <summary>

@@ -1,6 +1,6 @@
 using TordeTra.Shared;
 using TordeTra.Shared.Tools;
-using TordeTra.Shared.Tools.ProcessWatcher;
+using static TordeTra.Shared.Tools.ProcessWatcher;
 using System.Runtime.Versioning;
 
 [assembly: SupportedOSPlatform("windows")]

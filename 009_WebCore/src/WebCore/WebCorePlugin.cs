@@ -2,7 +2,7 @@ using TordeTra.Shared.Models;
 using TordeTra.Shared.Models.Auth;
 using TordeTra.Shared.ProxyClients;
 using TordeTra.Shared.Tools;
-using TordeTra.Shared.Tools.ProcessWatcher;
+using static TordeTra.Shared.Tools.ProcessWatcher;
 using TordeTra.Shared.Plugins;
 using TordeTra.Shared.Plugins.HubClients;
 using System.Runtime.InteropServices;

@@ -3,8 +3,8 @@ using TordeTra.Shared.Common;
 using TordeTra.Shared.Interop;
 using TordeTra.Shared.Logging;
 using TordeTra.Shared.Plugins;
-using TordeTra.Shared.ProxyClients.WebCoreEvents;
-using TordeTra.Shared.ProxyClients.WebCoreMethods;
+using static TordeTra.Shared.ProxyClients.WebCoreEvents;
+using static TordeTra.Shared.ProxyClients.WebCoreMethods;
 using TordeTra.Shared.Tools;
 using TordeTra.Tools;
 using System.Runtime.Versioning;
@@ -72,7 +72,7 @@ namespace WebCore
             // continues, and _managedLogger stays unset.
             try
             {
-                ManagedAssemblyBridgeDllWrapper.timeout = 60000; // 60 seconds
+                ManagedAssemblyBridgeDllWrapper.set_timeout(60000); // 60 seconds
                 _managedLogger = ManagedAssemblyBridgeDllWrapper.inject(_terminator.MakeInterop());
             }
             catch(Exception e)

@@ -1,6 +1,6 @@
 using TordeTra.Shared.Models;
 using TordeTra.Shared.Plugins;
-using TordeTra.Shared.Tools.ProcessWatcher;
+using static TordeTra.Shared.Tools.ProcessWatcher;
 using Blazored.LocalStorage;
 using Blazored.SessionStorage;
 

@@ -1,5 +1,5 @@
 using TordeTra.Shared.Plugins;
-using TordeTra.Shared.Tools.ProcessWatcher;
+using static TordeTra.Shared.Tools.ProcessWatcher;
 using MessagePack;
 using System;
 

@@ -9,7 +9,6 @@ using TordeTra.Shared.Plugins;
 using TordeTra.Shared.Plugins.HubClients;
 using TordeTra.Shared.ProxyClients;
 using TordeTra.Shared.Tools;
-using TordeTra.Shared.WindowsApi;
 using Microsoft.AspNetCore.Http.Connections;
 using Microsoft.AspNetCore.Http.Connections.Client;
 using Microsoft.AspNetCore.SignalR.Client;
@@ -144,7 +143,7 @@ public class BaseBEPlugin<MethodsEnum, TopicsEnum> : IAsyncDisposable
     /// TimeoutException. OnCoreObtain is raised on the calling thread.
     /// </summary>
     private bool TryGetCore() {
-        var ctop = new GrowingTimeout(removeStep: 5);
+        var ctop = new GrowingTimeout(iterBreak: 5);
         while(true) {
             try {
                 _core = LibClient.Instance.CoreInterface();

@@ -1,12 +1,9 @@
-using Drasazo.Enums;
 using TordeTra.Shared.Models;
 using TordeTra.Shared.Models.Auth;
-using TordeTra.Shared.Models.Test;
 using System.Text.Json;
 using static TordeTra.Shared.Plugins.WebCorePluginInfo;
 using System.Net.Http.Json;
 using TordeTra.Shared.ProxyClients;
-using TordeTra.Shared.Test;
 using TordeTra.Shared.Plugins.HubClients;
 using static TordeTra.Shared.ProxyClients.WebCoreMethods;
 using static TordeTra.Shared.ProxyClients.WebCoreEvents;

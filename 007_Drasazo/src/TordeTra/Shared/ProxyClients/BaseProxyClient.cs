@@ -1,5 +1,4 @@
 using TordeTra.Shared.Tools;
-using TordeTra.Shared.Tools.Debug;
 using System.Net.Http.Json;
 
 namespace TordeTra.Shared.ProxyClients;

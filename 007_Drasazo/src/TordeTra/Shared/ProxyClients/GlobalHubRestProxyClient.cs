@@ -1,5 +1,4 @@
 using TordeTra.Shared.Plugins.HubClients;
-using TordeTra.Shared.Tools.Debug;
 using System.Net.Http.Headers;
 
 namespace TordeTra.Shared.ProxyClients;

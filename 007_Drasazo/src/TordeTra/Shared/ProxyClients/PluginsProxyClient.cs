@@ -1,5 +1,5 @@
 using TordeTra.Shared.Models;
-using TordeTra.Shared.Tools.ProcessWatcher;
+using static TordeTra.Shared.Tools.ProcessWatcher;
 using Microsoft.Extensions.Logging;
 using System.Net.Http.Json;
 

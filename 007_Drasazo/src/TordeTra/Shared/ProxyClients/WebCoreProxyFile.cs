@@ -1,8 +1,7 @@
 using TordeTra.Shared.Plugins;
-using TordeTra.Shared.Tools.ProcessWatcher;
+using static TordeTra.Shared.Tools.ProcessWatcher;
 using System;
 using TordeTra.Shared.Plugins.HubClients;
-using TordeTra.Shared.Plugins.Loggers;
 using TordeTra.Shared.Models;
 using TordeTra.Shared.Models.Auth;
 using MessagePack;

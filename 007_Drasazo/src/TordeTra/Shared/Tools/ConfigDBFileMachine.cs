@@ -12,6 +12,7 @@ namespace TordeTra.Shared.Tools;
 public class ConfigDBFileMachine
 {
 	public string? ConnectionString { get; set; }
+	public Guid CompId { get; set; }
 
 	public ConfigDBFileMachine()
 	{
@@ -22,10 +23,11 @@ public class ConfigDBFileMachine
 		Encoding.Default.GetBytes("CONFIG_DB_KEY_PLACEHOLDER").CopyTo(cryptoKey, 0);
 		
 		if (Helpers.TryDeserialize<JConfigDB>(
-			    Helpers.DecryptAESFile(configDBFile, cryptoKey), out var cfg, true)
+			    TordeTra.Tools.Helpers.DecryptAESFile(configDBFile, cryptoKey), out var cfg, true)
 		    && cfg != null && cfg.DBOptions != null)
 		{
 			ConnectionString = MakeConnectionString(cfg.DBOptions.First().Value);
+			CompId = cfg.CompId;
 		}
 	}
 

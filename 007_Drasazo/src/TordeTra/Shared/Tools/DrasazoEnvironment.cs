@@ -11,7 +11,7 @@ namespace TordeTra.Shared.Tools
     /// the next read, but each access costs file I/O. Only RootPath is cached.
     /// </summary>
     [UnsupportedOSPlatform("browser")]
-    public class DrasazoEnvironment
+    public class PlatformDrasazoEnvironment : TordeTra.Tools.CommonDrasazoEnvironment
     {
         /// <summary>
         /// Shared "{}" document returned for any missing or unreadable plain file. Every path
@@ -146,6 +146,7 @@ namespace TordeTra.Shared.Tools
         {
             // web.jwt_security_key param
             public const string web_jwt_security_key = "web.jwt_security_key";
+            public const string web_backends_auth_pw = "web.backends_auth_pw";
         }
 
         // System folders
@@ -176,7 +177,7 @@ namespace TordeTra.Shared.Tools
         public const string ASSETS_FOLDER = "assets";
         public const string LOCALE_FOLDER = "locale";
 
-        private static DrasazoEnvironment _instance;
+        private static PlatformDrasazoEnvironment _instance;
 
         /// <summary>
         /// Used only off Windows, to put the user id into the temp folder name.
@@ -187,7 +188,7 @@ namespace TordeTra.Shared.Tools
         /// <summary>
         /// Created on first access.
         /// </summary>
-        public static DrasazoEnvironment Instance => _instance ?? (_instance = new());
+        public static new PlatformDrasazoEnvironment Instance => _instance ?? (_instance = new());
 
         /// <summary>
         /// Getters, not fields: each use opens and parses the file again.
@@ -327,6 +328,7 @@ namespace TordeTra.Shared.Tools
         /// Comes from system.private, never from system.json.
         /// </summary>
         public string WebJwtSecurityKey => ReadSystemPrivateParam<string>(SystemPrivateFileParams.web_jwt_security_key, "");
+        public string WebBackEndsAuthPW => ReadSystemPrivateParam<string>(SystemPrivateFileParams.web_backends_auth_pw, "");
         public string WebCertPath => ReadSystemParam<string>(SystemFileParams.web_cert_path, "");
         public string WebCertKeyPath => ReadSystemParam<string>(SystemFileParams.web_cert_key_path, "");
         public string WebCertPassword => ReadSystemParam<string>(SystemFileParams.web_cert_password, "");
@@ -428,11 +430,11 @@ namespace TordeTra.Shared.Tools
         /// propagates to the caller.
         /// </summary>
         private JsonDocument ReadSystemPrivateFile() =>
-            JsonDocument.Parse(Helpers.DecryptAESFile(Path.Combine(RootPath, SYSTEM_PRIVATE_FILE), _systemPrivateSecret));
+            JsonDocument.Parse(TordeTra.Tools.Helpers.DecryptAESFile(Path.Combine(RootPath, SYSTEM_PRIVATE_FILE), _systemPrivateSecret));
         private JsonDocument ReadSystemDynamicPrivateFile() =>
-            JsonDocument.Parse(Helpers.DecryptAESFile(Path.Combine(RootPath, SYSTEM_DYNAMIC_PRIVATE_FILE), _systemPrivateSecret));
+            JsonDocument.Parse(TordeTra.Tools.Helpers.DecryptAESFile(Path.Combine(RootPath, SYSTEM_DYNAMIC_PRIVATE_FILE), _systemPrivateSecret));
         private JsonDocument ReadSystemDynamicPrivateFileAdditional() =>
-            JsonDocument.Parse(Helpers.DecryptAESFile(Path.Combine(SettingsPath, SYSTEM_DYNAMIC_PRIVATE_FILE), _systemPrivateSecret));
+            JsonDocument.Parse(TordeTra.Tools.Helpers.DecryptAESFile(Path.Combine(SettingsPath, SYSTEM_DYNAMIC_PRIVATE_FILE), _systemPrivateSecret));
 
         private JsonElement? ReadTreeFromSystemPrivateFile(string path) =>
             ReadTreeFile(_systemPrivate, path);

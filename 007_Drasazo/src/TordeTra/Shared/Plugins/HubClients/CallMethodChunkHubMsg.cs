@@ -11,7 +11,7 @@ namespace TordeTra.Shared.Plugins.HubClients
         /// </summary>
         public CallMethodChunkHubMsg(Guid sessionID, HubExceptionMsg exception, int methodEnum, 
             int chunksCount, string fEConnectionID)
-            : base(sessionID, null, exception, methodEnum, fEConnectionID)
+            : base(sessionID, null, exception, methodEnum, fEConnectionID, false)
         {
             ChunksCount = chunksCount;
         }

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
-using OnixLabs.Core.Linq;
 
 namespace TordeTra.Shared.Plugins.HubClients
 {

@@ -1,6 +1,5 @@
 using TordeTra.Shared.Plugins;
 using TordeTra.Shared.Plugins.HubClients;
-using TordeTra.Shared.Plugins.Models;
 using TordeTra.Shared.Services;
 using TordeTra.Shared.Tools;
 using Microsoft.AspNetCore.SignalR.Client;

@@ -3,9 +3,7 @@ using System.Runtime.InteropServices;
 using TordeTra.Shared.Interop;
 using TordeTra.Shared.Logging;
 using TordeTra.Shared.Models.Auth;
-using TordeTra.Shared.Models.TR;
-using TordeTra.Shared.Tools.BuildInfo;
-using TordeTra.Shared.Tools.ProcessWatcher;
+using static TordeTra.Shared.Tools.ProcessWatcher;
 
 namespace TordeTra.Shared.Plugins.Services;
 

@@ -11,6 +11,11 @@ public enum RSAEncryptionScheme
     OAEP,
 
     /// <summary>
+    /// The same OAEP scheme under the name that says its hash (SHA-512).
+    /// </summary>
+    OAEPwithSHA_512 = OAEP,
+
+    /// <summary>
     /// PKCS#1 v1.5 padding. Used primarily with RSA Sign/Verify (not recommended for new encryption use).
     /// </summary>
     PKCS1v1_5

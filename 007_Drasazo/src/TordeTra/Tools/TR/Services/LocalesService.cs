@@ -1,4 +1,3 @@
-using TordeTra.Tools.TR.Interfaces;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
