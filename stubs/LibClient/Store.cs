@@ -121,8 +121,12 @@ internal static class ParamValues
             return values;
         foreach (var (name, node) in JsonNode.Parse(json).AsObject())
         {
-            if (node is null) continue;
-            var e = node.GetValue<JsonElement>();
+            if (node is not JsonValue value)
+            {
+                if (node is not null) values[name] = node.ToJsonString();
+                continue;
+            }
+            var e = value.GetValue<JsonElement>();
             values[name] = e.ValueKind switch
             {
                 JsonValueKind.Number => e.TryGetInt32(out var i) ? i : e.TryGetInt64(out var l) ? l : e.GetDouble(),

@@ -27,7 +27,7 @@ if [ -z "$(as_postgres -c "select 1 from pg_roles where rolname = '$DB_USER'")" 
     as_postgres -c "create role \"$DB_USER\" login password '$DB_PASSWORD'"
 fi
 if [ -z "$(as_postgres -c "select 1 from pg_database where datname = '$DB'")" ]; then
-    as_postgres -c "create database \"$DB\" owner \"$DB_USER\""
+    as_postgres -c "create database \"$DB\" owner \"$DB_USER\" template template0 encoding 'UTF8' locale 'C.UTF-8'"
 fi
 
 PGOPTIONS="-c client_min_messages=warning" PGPASSWORD=$DB_PASSWORD psql -h localhost -p "$PORT" -U "$DB_USER" -d "$DB" -v ON_ERROR_STOP=1 -q -f schema.sql
