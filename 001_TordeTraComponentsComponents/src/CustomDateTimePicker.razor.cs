@@ -31,6 +31,8 @@ public partial class CustomDateTimePicker
 
 
 	private DateTime selectedDate = DateTime.Today;
+	private DateTime tempValue = DateTime.Today;
+	private bool showPicker;
 
 	private MudTextField<string> dateField = new();
 	private MudTextField<string> timeField = new();

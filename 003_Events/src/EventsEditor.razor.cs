@@ -120,6 +120,8 @@ public partial class EventsEditor : BaseFEPlugin
 			_extendedReport = oldParams.IsExtendedReport;
 			_includeDemoEvents = oldParams.IncludeDemoEvents;
 		}
+
+		await base.OnInitializedAsync();
 	}
 
 	public override string GetJParams()

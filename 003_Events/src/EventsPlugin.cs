@@ -124,6 +124,13 @@ public class EventsPlugin : BaseBEPlugin
         return "wrong type error!";
     }
 
+    // The events editor sends no data and keeps no custom presets (types 100 and up).
+    public override void SendData(string data, byte dataType, TordeTra.Shared.Plugins.HubClients.BEHubContext context) { Console.WriteLine("wrong dataType"); }
+
+    public override string GetCustomPresets(int type) { throw new NotImplementedException(); }
+
+    public override void SetCustomPreset(string data, int type) { throw new NotImplementedException(); }
+
     /// <summary>
     /// Builds and prepares the report synchronously. It returns false when the parameters do not
     /// parse, the template has no "events" table source, or the database configuration fails.
@@ -145,7 +152,7 @@ public class EventsPlugin : BaseBEPlugin
         // The extended template expects the three extra columns produced by
         // MakeExtendedReportScript.
         var frxName = isExtended ? "events_extended_report_template.frx" : "events_report_template.frx";
-        var stream = GetType().GetFRXStream(frxName);
+        var stream = TordeTra.Plugins.ReportsManager.Shared.Tools.Helpers.GetFRXStream(GetType(), frxName);
 
         report.Load(stream);
         if (report.GetDataSource("events") is not TableDataSource dataSource)
@@ -727,9 +734,9 @@ select ev.dtime AT TIME ZONE 'UTC' as dtime,
                 {
                     ParamsModel.ObjTime objTime = objsTimes[co.Id];
                     co.SetCheckWithTime(objTime.Checked, objTime.CheckCounter, objTime.CheckSelectMode);
-                    // In OnlyThisObject mode the check is not pushed down to children. In every
+                    // In None mode the check is not pushed down to children. In every
                     // other mode it is.
-                    if (objTime.CheckSelectMode != CheckSelectMode.OnlyThisObject)
+                    if (objTime.CheckSelectMode != CheckSelectMode.None)
                     {
                         checkChilds(co.Children, objTime);
                     }

@@ -109,7 +109,7 @@ public partial class ReportsManager: ComponentBase, IAsyncDisposable {
 		await InvokeAsync(StateHasChanged);
 	}
 
-	private async Task CloseTabCallback(TabPanel panel) {
+	private async Task CloseTabCallback(MudTabPanel panel) {
 		var tabView = _tabs.FirstOrDefault(x => x.Id == (Guid)panel.ID!);
 		if (tabView != null) {
 			// The last tab is kept unless it holds an editor. If that editor tab is closed, a

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
 using TordeTra.Plugins.ReportsManager.Shared.Data;
-using TordeTra.Plugins.ReportsManager.Shared.ErrorMessages;
 using TordeTra.Plugins.ReportsManager.Shared.Plugins;
 using TordeTra.Plugins.ReportsManager.Shared.FastComponents;
 using TordeTra.Shared;
@@ -19,7 +18,7 @@ using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.Web.Virtualization;
 using Microsoft.JSInterop;
-using ParamsModel = AlarmStatistics.AlarmPluginInfo.AlarmModel.Params;
+using ParamsModel = AlarmStatistics.ParamsModel;
 
 namespace AlarmStatistics
 {
@@ -73,18 +72,16 @@ namespace AlarmStatistics
                         __builder2.AddComponentParameter(24, "Name", "RequestChildsFunc");
                         __builder2.AddComponentParameter(25, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                             __builder3.OpenComponent<TordeTra.Plugins.ReportsManager.Shared.FastComponents.FastTreeView<TordeTra.Plugins.ReportsManager.Shared.Data.CoreObject>>(26);
-                            __builder3.AddComponentParameter(27, "TreeItems", (_coreObjects));
-                            __builder3.AddComponentParameter(28, "IsCoreObjects", (((global::System.Boolean)(true))));
-                            __builder3.AddComponentParameter(29, "SendDataDelegate", (global::System.Action<string, System.Byte>)(SendData));
-                            __builder3.AddComponentParameter(30, "SendPresetDelegate", (global::System.Action<string, System.Byte>)(SetPreset));
-                            __builder3.AddComponentParameter(31, "SelectedPresets", (_objectsTemplates));
-                            __builder3.AddComponentParameter(32, "AllowNoItems", (((global::System.Boolean)(true))));
-                            __builder3.AddComponentParameter(33, "IsReadOnly", (IsHistory));
+                            __builder3.AddComponentParameter(27, "Data", (_coreObjects));
+                            __builder3.AddComponentParameter(28, "ShowPartlyCheck", (((global::System.Boolean)(true))));
+                            __builder3.AddComponentParameter(29, "SendDataAction", (global::System.Action<string, System.Byte>)(SendData));
+                            __builder3.AddComponentParameter(30, "SetPresetAction", (global::System.Action<string, System.Byte>)(SetPreset));
+                            __builder3.AddComponentParameter(31, "Presets", (_objectsTemplates));
                             // ObjectsTreeView is set here after rendering. Code that runs earlier,
                             // such as OnInitializedAsync, may see it as null.
-                            __builder3.AddComponentParameter(34, "RefCallback", (global::System.Action<global::TordeTra.Plugins.ReportsManager.Shared.FastComponents.FastTreeView<global::TordeTra.Plugins.ReportsManager.Shared.Data.CoreObject>>)((global::TordeTra.Plugins.ReportsManager.Shared.FastComponents.FastTreeView<global::TordeTra.Plugins.ReportsManager.Shared.Data.CoreObject> __value) => {
-                                ObjectsTreeView = __value;
-                            }));
+                            __builder3.AddComponentReferenceCapture(34, (__value) => {
+                                ObjectsTreeView = (global::TordeTra.Plugins.ReportsManager.Shared.FastComponents.FastTreeView<global::TordeTra.Plugins.ReportsManager.Shared.Data.CoreObject>)__value;
+                            });
                             __builder3.CloseComponent();
                         }));
                         __builder2.CloseComponent();

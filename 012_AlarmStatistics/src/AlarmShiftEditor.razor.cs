@@ -1,6 +1,5 @@
 using TordeTra.Plugins.ReportsManager.Shared.Data;
 using TordeTra.Plugins.ReportsManager.Shared.FastComponents;
-using TordeTra.Shared.Blazor.Components;
 using TordeTra.Shared.Blazor.Services;
 using TordeTra.Shared.Tools;
 
@@ -58,13 +57,11 @@ public class AlarmShiftEditor : AlarmEditor
 			content.AddAttribute(24, "ChildContent", new RenderFragment(tree =>
 			{
 				tree.OpenComponent<FastTreeView<CoreObject>>(25);
-				tree.AddComponentParameter(26, "Items", _coreObjects);
-				tree.AddComponentParameter(27, "Checkable", true);
-				tree.AddComponentParameter(28, "SendData", new Action<string, byte>(SendData));
-				tree.AddComponentParameter(29, "SetPreset", new Action<string, byte>(SetPreset));
-				tree.AddComponentParameter(30, "Templates", _objectsTemplates);
-				tree.AddComponentParameter(31, "ShowTemplates", true);
-				tree.AddComponentParameter(32, "ReadOnly", IsHistory);
+				tree.AddComponentParameter(26, "Data", _coreObjects);
+				tree.AddComponentParameter(27, "ShowPartlyCheck", true);
+				tree.AddComponentParameter(28, "SendDataAction", new Action<string, byte>(SendData));
+				tree.AddComponentParameter(29, "SetPresetAction", new Action<string, byte>(SetPreset));
+				tree.AddComponentParameter(30, "Presets", _objectsTemplates);
 				// The reference is kept so ValidateParams can ask the tree for its own errors.
 				tree.AddComponentReferenceCapture(33, value => ObjectsTreeView = (FastTreeView<CoreObject>)value);
 				tree.CloseComponent();

@@ -1,5 +1,4 @@
 using TordeTra.Plugins.ReportsManager.Shared.Plugins;
-using TordeTra.Shared.Data.Models;
 
 
 

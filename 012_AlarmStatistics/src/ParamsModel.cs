@@ -14,7 +14,7 @@ public class ParamsModel
 	public DateTime DateEnd { get; set; }
 	public bool SplitActions { get; set; }
 
-	public SelectedList<Guid> Objects { get; set; } = [];
+	public SelectedList<Guid> Objects { get; set; } = new();
 	public Dictionary<Guid, ObjTime> ObjTimes { get; set; } = [];
 
 	/// <summary>

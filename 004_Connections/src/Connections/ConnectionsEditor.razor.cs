@@ -3,7 +3,6 @@ using Drasazo;
 using TordeTra.Plugins.ReportsManager.Shared.Data;
 using TordeTra.Plugins.ReportsManager.Shared.FastComponents;
 using TordeTra.Plugins.ReportsManager.Shared.Plugins;
-using TordeTra.Shared.Blazor.Plugins;
 using TordeTra.Shared.Blazor.Services;
 using Connections.Models;
 using Microsoft.AspNetCore.Components;
@@ -116,6 +115,8 @@ public class ConnectionsEditor : BaseFEPlugin
 						_selectedItemTypes.Add(selected);
 				}
 		}
+
+		await base.OnInitializedAsync();
 	}
 
 	/// <summary>
@@ -146,9 +147,9 @@ public class ConnectionsEditor : BaseFEPlugin
 				// state.
 				if (obj.Parent is not null)
 				{
-					if ((obj.LastCheckedMode is not (CheckSelectMode.Object) && 
+					if ((obj.LastCheckedMode is not (CheckSelectMode.None) && 
 					     obj.Checked != obj.Parent.Checked) 
-						|| (obj.LastCheckedMode is CheckSelectMode.Object && obj.Checked))
+						|| (obj.LastCheckedMode is CheckSelectMode.None && obj.Checked))
 						selected.Add(new ExtendedCheck(obj.Id, obj.Checked, obj.CheckSelectMode));
 
 				} 
@@ -211,13 +212,13 @@ public class ConnectionsEditor : BaseFEPlugin
 			__builder3.AddComponentParameter(7, "ChildContent", (RenderFragment)((__builder4) =>
 			{
 				__builder4.OpenComponent<FastTreeView<DeviceCoreObject>>(8);
-				__builder4.AddComponentParameter(9, "OriginalData", (object)this._coreObjects);
-				__builder4.AddComponentParameter(10, "FEChannelSend", (object)new Action<string, byte>(this.SendData));
-				__builder4.AddComponentParameter(11, "FEChannelSetPreset", (object)new Action<string, byte>(this.SetPreset));
+				__builder4.AddComponentParameter(9, "Data", (object)this._coreObjects);
+				__builder4.AddComponentParameter(10, "SendDataAction", (object)new Action<string, byte>(this.SendData));
+				__builder4.AddComponentParameter(11, "SetPresetAction", (object)new Action<string, byte>(this.SetPreset));
 				__builder4.AddComponentParameter(12, "Presets", (object)this._objectsPresets);
-				__builder4.AddComponentParameter(13, "History", (object)this.IsHistory);
-				__builder4.AddComponentParameter(14, "EnableClosingFunc", (object)true);
-				__builder4.AddComponentParameter(15, "UseArgs", (object)true);
+				__builder4.AddComponentParameter(13, "ShowPartlyCheck", (object)this.IsHistory);
+				__builder4.AddComponentParameter(14, "ChangeSelectMode", (object)true);
+				__builder4.AddComponentParameter(15, "SelectableItems", (object)true);
 				// The reference is set only after the component first renders.
 				__builder4.AddComponentReferenceCapture(16, (__value) =>
 				{

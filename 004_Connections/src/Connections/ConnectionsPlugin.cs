@@ -406,7 +406,7 @@ order by id_device,sort_priority, number::int  {limit}	";
                     if (simp != null)
                     {
                         obj.Checked = simp.Checked;
-                        if (simp.Mode != CheckSelectMode.OnlySelectedObject)
+                        if (simp.Mode != CheckSelectMode.None)
                         {
                             checkObjChilds(obj.Children, simp.Checked);
                         }
@@ -424,7 +424,7 @@ order by id_device,sort_priority, number::int  {limit}	";
                         ret.Add(new ExtendedCheck(obj.Id, obj.Checked, obj.CheckSelectMode));
                     }
                     else
-                    if (obj.Parent.Checked != obj.Checked || (obj.Parent.LastCheckedMode == CheckSelectMode.OnlySelectedObject && obj.Checked))
+                    if (obj.Parent.Checked != obj.Checked || (obj.Parent.LastCheckedMode == CheckSelectMode.None && obj.Checked))
                     {
                         ret.Add(new ExtendedCheck(obj.Id, obj.Checked, obj.CheckSelectMode));
                     }
@@ -460,7 +460,7 @@ order by id_device,sort_priority, number::int  {limit}	";
                     if (id != null)
                     {
                         obj.Checked = id.Checked;
-                        if (id.Mode != CheckSelectMode.OnlySelectedObject)
+                        if (id.Mode != CheckSelectMode.None)
                         {
                             checkObjChilds(obj, pm.Objects.Include);
                         }

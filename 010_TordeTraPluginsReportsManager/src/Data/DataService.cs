@@ -151,7 +151,7 @@ namespace TordeTra.Plugins.ReportsManager.Data
         /// <param name="instanceGuid">ИД инстанса плагина</param>
         /// <param name="jParams">Параметры отчёта</param>
         /// <param name="findGenerated">Флаг поиска сгенерированных отчётов</param>
-        public async Task<ReportRequest> SendReportRequest(Guid instanceGuid, string jParams, bool findGenerated)
+        public async Task<ReportRequest> SendReportRequest(Guid instanceGuid, string jParams, bool findGenerated = true)
         {
             return await _client.RequestReport(instanceGuid, jParams, findGenerated);
         }

@@ -198,13 +198,13 @@ public class ReportEditor : ComponentBase
 		if (x != null && x.ReportDone == false)
 		{
 			var dialog = await DialogService.ShowAsync<GenerateDialog>(TR["Generate"]);
-			var result = (await dialog.Result).Data as DialogResult;
+			var result = await dialog.Result;
 			
-			// A missing result (dialog closed without a DialogResult) counts as a cancel, the same
-			// as an explicit Cancel. The request is re-sent with the same InstanceGuid and
-			// parameters, with the extra argument set to false.
-			if (result?.Canceled != false)
-				x = await Data.SendReportRequest(InstanceGuid, jParams, false); //здесь уже решаем не делать новый запрос, а отменить старый
+			// Only Generate (Ok) re-sends the request with the same InstanceGuid and parameters,
+			// with the extra argument set to false, so a new report is made. Cancel, or a dialog
+			// closed without a result, keeps the existing one.
+			if (result?.Canceled == false)
+				x = await Data.SendReportRequest(InstanceGuid, jParams, false);
 		} else
 			await SetReport(x);
 	}

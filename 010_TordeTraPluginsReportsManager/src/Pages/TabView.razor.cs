@@ -2,7 +2,6 @@ using TordeTra.Plugins.ReportsManager.Pages.Dialogs;
 using TordeTra.Plugins.ReportsManager.Models;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
-using static MudBlazor.CategoryTypes;
 using TordeTra.Shared.Blazor.Services;
 
 namespace TordeTra.Plugins.ReportsManager.Pages

@@ -33,9 +33,9 @@ namespace TordeTra.Plugins.ReportsManager
         public string GetMenuIcon() => MenuIcon;
         public string GetName() => Name;
         public string GetPermissionName() => PermissionName;
-        public PluginType GetPluginType() => PluginType.SystemPlugin;
+        public PluginType GetPluginType() => PluginType.System;
         public string[] GetTrFiles() => TrFiles;
-        public HubConstants.HubTypes GetHubType() => HubConstants.HubTypes.Default;
+        public HubConstants.HubTypes GetHubType() => HubConstants.HubTypes.Global;
 
         /// <summary>
         /// These type arguments must match the cast in the ReportsManagerFEProxy constructor, or

@@ -11,7 +11,6 @@ using TordeTra.Plugins.ReportsManager.Shared.Data;
 using TordeTra.Plugins.ReportsManager.Shared.Plugins;
 using TordeTra.Plugins.ReportsManager.Data;
 using TordeTra.Plugins.ReportsManager.Shared.Tools;
-using TordeTra.Shared.Plugins.BackEnd;
 
 using FastReport;
 using FastReport.Export.Pdf;
@@ -24,7 +23,7 @@ using MudBlazor;
 using TordeTra.Shared.Plugins.HubClients;
 using TordeTra.Shared.Logging;
 using FastReport.Data;
-using TordeTra.Shared.ProxyClients.ReportsManagerMethods;
+using static TordeTra.Shared.ProxyClients.ReportsManagerMethods;
 using TordeTra.Shared.Models;
 using System.IO.Compression;
 using FastReport.Export.OoXML;
@@ -130,7 +129,7 @@ namespace TordeTra.Plugins.ReportsManager.BackEnd
                 string? permissionsJString = await _webCoreClient.GetUserPermissions(Guid.Parse(context.UserId));
                 if (permissionsJString != null && TordeTra.Shared.Tools.Helpers.TryDeserialize<ArcUserPermissions>(permissionsJString, out var userPermissions, true) && userPermissions != null)
                 {
-                    if (userPermissions.Reports == ArcUserPermissions.PermissionStatus.AllowAll) return _reportPlugins;
+                    if (userPermissions.Reports == ArcUserPermissions.PermissionStatus.Allowed) return _reportPlugins;
                     return _reportPlugins.Where(x => !x.RequirePermission).ToList();
                 }
             }
@@ -619,7 +618,7 @@ namespace TordeTra.Plugins.ReportsManager.BackEnd
             if (reportData != null && reportData.ReportRequest != null)
             {
                 // Перерасчет URL для репорта, отдающий метод файла
-                string? fileUrl = report.ReportFile == null ? null : Path.Combine(REPORTS_PATH, report.ReportFile);
+                string? fileUrl = reportData.ReportRequest.ReportFile == null ? null : Path.Combine(REPORTS_PATH, reportData.ReportRequest.ReportFile);
                 if (fileUrl != null && File.Exists(fileUrl))
                 {
                     File.Delete(fileUrl);
@@ -822,12 +821,12 @@ namespace TordeTra.Plugins.ReportsManager.BackEnd
         {
             switch (status)
             {
-                case FEClientConnectionState.Connect:
+                case FEClientConnectionState.Connected:
                     {
                         SendLogEvent(true, Guid.Parse(uId));
                         break;
                     }
-                case FEClientConnectionState.Disconnect:
+                case FEClientConnectionState.Disconnected:
                     {
                         SendLogEvent(false, Guid.Parse(uId));
                         lock (_pluginsLock)

@@ -1,5 +1,4 @@
 using TordeTra.Plugins.ReportsManager.Data;
-using TordeTra.Shared.Blazor.Authentication;
 using Microsoft.JSInterop;
 using System.Collections.Generic;
 using System.Linq;
@@ -423,7 +422,7 @@ namespace TordeTra.Plugins.ReportsManager.Shared.Data
                 Checked = allChecked;
         }
 
-        public void SetCheckWithTime(bool check, int lastCheck, CheckSelectMode? mode = null)
+        public void SetCheckWithTime(bool check, int lastCheck = 0, CheckSelectMode? mode = null)
         {
             // None writes the field without raising events. In every case LastCheck is then
             // overwritten with the given time.

@@ -9,7 +9,7 @@ namespace TordeTra.Plugins.ReportsManager.Shared.Data
         DOC = 1,
         XLS = 2,
         ODT = 3,
-        ODF = 4,
+        ODS = 4,
         CSV = 5,
         PNG = 6,
         TXT = 7,

@@ -8,7 +8,6 @@ using TordeTra.Components;
 using TordeTra.Plugins.ReportsManager.Shared.Data;
 using TordeTra.Shared.Blazor.Services;
 using TordeTra.Shared.Common;
-using TordeTra.Shared.Common.Tools;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
@@ -962,7 +961,7 @@ namespace TordeTra.Plugins.ReportsManager.Shared.FastComponents
 					content.AddComponentParameter(3, "ItemContent", (RenderFragment<T>)(item => itemBuilder =>
 					{
 						itemBuilder.OpenComponent<FastTreeViewItem<T>>(0);
-						itemBuilder.AddComponentParameter(1, "Item", item);
+						itemBuilder.AddComponentParameter(1, "Model", item);
 						itemBuilder.AddComponentParameter(2, "TreeView", this);
 						itemBuilder.CloseComponent();
 					}));

@@ -1,5 +1,4 @@
 using TordeTra.Plugins.ReportsManager.Shared.Data;
-using TordeTra.Shared.Blazor.Authentication;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;

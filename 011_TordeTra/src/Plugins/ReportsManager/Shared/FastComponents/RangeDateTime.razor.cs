@@ -1,4 +1,3 @@
-using TordeTra.Components.Components.Dialogs;
 using TordeTra.Plugins.ReportsManager.Shared;
 using TordeTra.Plugins.ReportsManager.Shared.Data;
 using TordeTra.Shared.Blazor.Services;

@@ -1,7 +1,6 @@
 using TordeTra.Plugins.ReportsManager.Data;
 using TordeTra.Plugins.ReportsManager.Shared.Data;
 using TordeTra.Shared.Logging;
-using TordeTra.Shared.Model;
 using TordeTra.Shared.Plugins.HubClients;
 using Drasazo;
 using FastReport;

@@ -184,21 +184,21 @@ public class TreeViewEventsFiller : BaseTreeViewFiller<Event>
 			var fieldName = record.FieldNameByIndex(field).GetAndFree();
 			switch (record.GetFieldTypeByIndex(field))
 			{
-				case TypesT.Int8:
-				case TypesT.Int16:
-				case TypesT.Int32:
-				case TypesT.UInt8:
-				case TypesT.UInt16:
-				case TypesT.UInt32:
+				case TypesT.int8_type:
+				case TypesT.int16_type:
+				case TypesT.int32_type:
+				case TypesT.uint8_type:
+				case TypesT.uint16_type:
+				case TypesT.uint32_type:
 					dict.Add(fieldName, record.GetInt32ByIndex(field).ToString());
 					break;
-				case TypesT.Float32:
+				case TypesT.float32_type:
 					dict.Add(fieldName, record.GetFloat32ByIndex(field).ToString());
 					break;
-				case TypesT.Float64:
+				case TypesT.float64_type:
 					dict.Add(fieldName, record.GetFloat64ByIndex(field).ToString());
 					break;
-				case TypesT.String:
+				case TypesT.string_type:
 					dict.Add(fieldName, record.GetStringByIndex(field).GetAndFree());
 					break;
 			}

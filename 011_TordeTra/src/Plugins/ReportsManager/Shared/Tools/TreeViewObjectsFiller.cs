@@ -2,11 +2,8 @@ using Drasazo;
 using TordeTra.Plugins.ReportsManager.Shared.Common;
 using TordeTra.Plugins.ReportsManager.Shared.Data;
 using TordeTra.Plugins.ReportsManager.Shared.FastComponents;
-using TordeTra.Plugins.ReportsManager.Shared.Services;
 using TordeTra.Shared.Common;
-using TordeTra.Shared.Extensions;
 using TordeTra.Shared.Services;
-using TordeTra.Shared.Services.Core;
 
 namespace TordeTra.Plugins.ReportsManager.Shared.Tools;
 
@@ -112,7 +109,7 @@ public class TreeViewObjectsFiller : BaseTreeViewFiller<CoreObject>
                         if (ecMarsh.error != (byte)ErrEnum.AE_NOERROR)
                           continue;
                         var params_ = ArcParamAuthority.GetAuthorityParams(lData);
-                        userAuthority.Links.Add(target, params_.Any(x => x == ArcParamAuthority.ParamAuthorityEnum.Show));
+                        userAuthority.Links.Add(target, params_.Any(x => x == ArcParamAuthority.ParamAuthorityEnum.review));
                         link?.Dispose();
                       }
                       break;
@@ -200,8 +197,8 @@ public class TreeViewObjectsFiller : BaseTreeViewFiller<CoreObject>
             else
             {
               element.Ref = original;
-              element.OrigPath = new(original.PathToThis(), TreeViewElementStatus.None);
-              original.RefsPaths.Add(new(element.PathToThis(), TreeViewElementStatus.None));
+              element.OrigPath = new(original.PathToThis(), (byte)TreeViewElementStatus.None);
+              original.RefsPaths.Add(new(element.PathToThis(), (byte)TreeViewElementStatus.None));
             }
           }
           setReferences(element.Children);
@@ -260,9 +257,9 @@ public class TreeViewObjectsFiller : BaseTreeViewFiller<CoreObject>
       parent.Children.Add(co);
       parent.ChildrenCount = parent.Children.Count;
       if (addChildren)
-        add(co);
+        addAll(co);
     }
-    void add(CoreObject parent)
+    void addAll(CoreObject parent)
     {
       var typeI = parent.Type;
       if (ignoreTypes.Contains(typeI)) return;
@@ -320,7 +317,7 @@ public class TreeViewObjectsFiller : BaseTreeViewFiller<CoreObject>
       foreach (var child in parent.Children)
         parent.ChildrenHash.TryAdd(child.GetId(), child);
     }
-    add(cObj);
+    addAll(cObj);
   }
 
   /// <summary>
