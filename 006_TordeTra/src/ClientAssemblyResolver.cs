@@ -89,7 +89,10 @@ namespace TordeTra
                         return null;
                     }
 
-                    return null;
+                    // Plug-in assemblies and their references are loaded from the server into the
+                    // default context by simple name; a reference asking for another version of
+                    // one of them gets the loaded copy.
+                    return AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(x => x.GetName().Name == assemblyName);
                 }
                 catch (Exception)
                 {

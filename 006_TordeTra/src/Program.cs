@@ -98,6 +98,7 @@ internal class Program
         // The constructor assigns the resolver's static client, logger and proxy and starts
         // reading the stored token.
         var initializer = new ClientAssemblyResolver(httpClientService, sessionStorage, resolverLogger);
+        ClientAssemblyResolver.ApplyResolver();
 
         await app.RunAsync();
     }

@@ -8,7 +8,7 @@ using TordeTra.Shared.Plugins;
 using TordeTra.Shared.Plugins.HubClients;
 using TordeTra.Shared.ProxyClients;
 using TordeTra.Shared.Services;
-using TordeTra.Shared.Tools.ProcessWatcher;
+using static TordeTra.Shared.Tools.ProcessWatcher;
 using TordeTra.Shell.Client.Services;
 using Blazored.LocalStorage;
 using Blazored.SessionStorage;
@@ -317,12 +317,12 @@ namespace TordeTra.Services
         {
             try
             {
-                // A null status from the server is treated as Stopped.
-                return await _pluginsProxy!.GetPluginBackendStatus(id) ?? ProcessStatusEnum.Stopped;
+                // A null status from the server is treated as Exited.
+                return await _pluginsProxy!.GetPluginBackendStatus(id) ?? ProcessStatusEnum.Exited;
             }
             catch (HttpRequestException e)
             {
-                // Logging is guarded so that a failure while logging cannot replace the Stopped
+                // Logging is guarded so that a failure while logging cannot replace the Exited
                 // result.
                 try
                 {
@@ -332,7 +332,7 @@ namespace TordeTra.Services
                 {
                 }
 
-                return ProcessStatusEnum.Stopped;
+                return ProcessStatusEnum.Exited;
             }
         }
 

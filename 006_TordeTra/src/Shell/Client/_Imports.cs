@@ -9,7 +9,6 @@ using Microsoft.AspNetCore.Components.Web.Virtualization;
 using Microsoft.JSInterop;
 using MudBlazor;
 using MudBlazor.Charts;
-using MudBlazor.Dialog;
 using MudBlazor.Services;
 using Blazored.LocalStorage;
 using static System.Net.WebRequestMethods;

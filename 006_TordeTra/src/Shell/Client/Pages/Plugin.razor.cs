@@ -37,7 +37,7 @@ namespace TordeTra.Shell.Client.Pages
 		/// <summary>
 		/// The initial state makes the first render show the waiting spinner.
 		/// </summary>
-		protected BEClientConnectionState				_backendStatus = BEClientConnectionState.PluginNotConnected;
+		protected BEClientConnectionState				_backendStatus = BEClientConnectionState.Disconnected;
 		protected BaseFrontEndHubClient					_feClient;
 		private ILocalesService							TR = new LocalesService();
 
@@ -59,7 +59,7 @@ namespace TordeTra.Shell.Client.Pages
 			
 			// The plugin component renders only once connected. It receives the hub client through
 			// the cascading name "FEHubClient", and the return skips the spinner.
-			if (_backendStatus == BEClientConnectionState.Connected)
+			if (_backendStatus == BEClientConnectionState.Available)
 			{
 				builder.OpenComponent<WindowMinimizedLogger>(6);
 				builder.CloseComponent();
@@ -194,10 +194,10 @@ namespace TordeTra.Shell.Client.Pages
 		public async Task CheckStatus()
 		{
 			// A missing plugin, a disconnected plugins hub or no client all show as
-			// PluginNotConnected.
+			// Disconnected.
 			if (_pluginInfo == null || !PluginsService.IsHubConnected() || _feClient == null)
 			{
-				await ChangeBackendStatus(BEClientConnectionState.PluginNotConnected); return;
+				await ChangeBackendStatus(BEClientConnectionState.Disconnected); return;
 			}
 			
 			await ChangeBackendStatus(_feClient.BEConnectionState);
@@ -213,13 +213,13 @@ namespace TordeTra.Shell.Client.Pages
 		
 		protected string GetBackendStatusDescritpion(BEClientConnectionState status)
 		{
-			// Connected maps to an empty key, but the spinner text is not shown in that state.
+			// Available maps to an empty key, but the spinner text is not shown in that state.
 			// Unlisted states read "Unknown status".
 			string trKey = status switch
 			{
-				BEClientConnectionState.Connected				=> "",
-				BEClientConnectionState.ConnectionLimitExceed	=> "Connections limit exceed",
-				BEClientConnectionState.PluginNotConnected		=> "Plugin Backend Waiting",
+				BEClientConnectionState.Available				=> "",
+				BEClientConnectionState.LimitExceed	=> "Connections limit exceed",
+				BEClientConnectionState.Disconnected		=> "Plugin Backend Waiting",
 				_ => "Unknown status"
 			};
 			return TR[trKey];

@@ -1,7 +1,6 @@
 using TordeTra.Shared;
 using TordeTra.Shared.Blazor;
 using TordeTra.Shared.Blazor.Services;
-using TordeTra.Shared.Blazor.Services.CredentialsProvider;
 using TordeTra.Shared.Plugins;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;

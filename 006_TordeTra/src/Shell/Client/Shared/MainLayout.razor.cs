@@ -1,4 +1,3 @@
-using TordeTra.Shared.Blazor.Services.Logging;
 using TordeTra.Shared.Models.SystemInfo;
 using TordeTra.Shared.ProxyClients;
 using Microsoft.AspNetCore.Components;

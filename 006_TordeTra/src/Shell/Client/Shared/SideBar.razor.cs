@@ -22,7 +22,7 @@ namespace TordeTra.Shell.Client.Shared
 {
     /// <summary>
     /// Drawer shown only to principals holding the Role claim. It lists Home plus one link per
-    /// Common plugin, and on start checks, renews or drops the stored login.
+    /// System plugin, and on start checks, renews or drops the stored login.
     /// </summary>
     public class SideBar : ComponentBase, IAsyncDisposable
     {
@@ -48,10 +48,10 @@ namespace TordeTra.Shell.Client.Shared
         bool drawerOpen = true;
         string pluginsUri = "Plugin";
         /// <summary>
-        /// The Guest role name. AuthorizeView and CheckClaims both use it, so the drawer and the
+        /// The administrator role name. AuthorizeView and CheckClaims both use it, so the drawer and the
         /// login check agree on who counts as signed in.
         /// </summary>
-        readonly string Role = TordeTra.Shared.Models.Auth.UserRole.Guest.ToString();
+        readonly string Role = TordeTra.Shared.Models.Auth.UserRole.Administrator.ToString();
 
         List<IPluginInfo> plugins = new();
 
@@ -136,9 +136,9 @@ namespace TordeTra.Shell.Client.Shared
                             __builder5.AddContent(47, " Home ");
                         }));
                         __builder4.CloseComponent();
-                        // Only Common plugins get a menu entry. Other plugin types are loaded but
+                        // Only System plugins get a menu entry. Other plugin types are loaded but
                         // not listed here.
-                        foreach (var plugin in plugins.Where(p => p.GetPluginType() == PluginType.Common))
+                        foreach (var plugin in plugins.Where(p => p.GetPluginType() == PluginType.System))
                         {
                             __builder4.OpenComponent<MudNavLink>(48);
                             __builder4.AddComponentParameter(49, "Class", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>("py-2" + (drawerOpen ? " px-4" : "")));
@@ -258,7 +258,7 @@ namespace TordeTra.Shell.Client.Shared
         private async Task Logout()
         {
             Logger.LogDebug($"{Role} disconnected");
-            await LocalStorage.RemoveItemAsync("accessToken");
+            await SessionStorage.RemoveItemAsync("accessToken");
             var authstate = await AuthenticationStateProvider.GetAuthenticationStateAsync();
             NavigationManager.NavigateTo("./", true);
         }
@@ -298,7 +298,7 @@ namespace TordeTra.Shell.Client.Shared
         /// </summary>
         private async Task ApplyAccessToken(string token)
         {
-            await LocalStorage.SetItemAsStringAsync("accessToken", token!);
+            await SessionStorage.SetItemAsStringAsync("accessToken", token!);
             var authstate = await AuthenticationStateProvider.GetAuthenticationStateAsync();
             NavigationManager.NavigateTo("./", false);
         }

@@ -117,8 +117,8 @@ namespace TordeTra.Shell.Client.Shared
 
 		/// <summary>
 		/// Builds the user from claims. A missing claim leaves its field null, and duplicate claims
-		/// of a type keep the last one. A role "Arc" maps to Arc, and any other role value, such as
-		/// "Admin", maps to Web.
+		/// of a type keep the last one. A role "Operator" maps to Operator, and any other role value, such as
+		/// "Administrator", maps to Administrator.
 		/// </summary>
 		private async Task<User> GetUser()
 		{
@@ -134,7 +134,7 @@ namespace TordeTra.Shell.Client.Shared
 						userId = claim.Value;
 						break;
 					case ClaimTypes.Role:
-						role = claim.Value == UserRole.Arc.ToString() ? UserRole.Arc : UserRole.Web;
+						role = claim.Value == UserRole.Operator.ToString() ? UserRole.Operator : UserRole.Administrator;
 						break;
 					default:
 						continue;
@@ -148,7 +148,7 @@ namespace TordeTra.Shell.Client.Shared
 			/// <summary>
 			/// False when there is no role claim.
 			/// </summary>
-			public bool IsArc => Role == UserRole.Arc;
+			public bool IsArc => Role == UserRole.Operator;
 		}
 	}
 }
