@@ -25,7 +25,7 @@ namespace WebCore
         private CoreSharedLogger _sharedLogger;
         private bool? _systemStatus;
         public WebCorePlugin(Uri baseUri, Drasazo.ManagedAssemblyLoggerMarshal managedLogger)
-            : base(new WebCorePluginInfo(), "-rpcUri", baseUri.ToString(), "-webCorePlugin", bool.TrueString)
+            : base(new WebCorePluginInfo(), ["-rpcUri", baseUri.ToString(), "-webCorePlugin", bool.TrueString])
         {
             _sharedLogger = new CoreSharedLogger();
             _sharedLogger.SetManagedLogger(managedLogger);
@@ -162,9 +162,9 @@ namespace WebCore
             if (WebCoreService.Instance.serverDbWatcher is not null)
                 result[1] = WebCoreService.Instance.serverDbWatcher.ProcessStatus;
 
-            if (result[0] == ProcessStatusEnum.Running && result[1] == ProcessStatusEnum.Running)
+            if (result[0] == ProcessStatusEnum.Started && result[1] == ProcessStatusEnum.Started)
                 _systemStatus = true;
-            else if (result[0] == ProcessStatusEnum.Stopped && result[1] == ProcessStatusEnum.Stopped)
+            else if (result[0] == ProcessStatusEnum.Exited && result[1] == ProcessStatusEnum.Exited)
                 _systemStatus = false;
             else _systemStatus = null;
 
@@ -258,13 +258,13 @@ namespace WebCore
                 {
                     var isAdmin = userParams.GetInt32("admin") == 1;
                     if (!core.CheckUserPassword("user", loginData.UserId, pass))
-                        return WebCorePluginInfo.LoginResult.PasswordIncorrent;
+                        return WebCorePluginInfo.LoginResult.WrongPassword;
                     var begin = userParams.GetDateTime("begin_dt");
                     var end = userParams.GetDateTime("end_dt");
                     if (isAdmin || (DateTime.Now >= begin && DateTime.Now <= end))
-                        return WebCorePluginInfo.LoginResult.Success;
+                        return WebCorePluginInfo.LoginResult.Ok;
                     else
-                        return WebCorePluginInfo.LoginResult.TrialExpired;
+                        return WebCorePluginInfo.LoginResult.RightsExpired;
                 }
             }
             return WebCorePluginInfo.LoginResult.CoreNotOnline;
@@ -312,7 +312,7 @@ namespace WebCore
                     return WebCoreService.Instance.coreWatcher is not null ? WebCoreService.Instance.coreWatcher.GetProcessFileVersion() : "unknown";
                 case WebCorePluginInfo.ComponentType.ServerDB:
                     return WebCoreService.Instance.serverDbWatcher is not null ? WebCoreService.Instance.serverDbWatcher.GetProcessFileVersion() : "unknown";
-                case WebCorePluginInfo.ComponentType.WebServer:
+                case WebCorePluginInfo.ComponentType.Server:
                     return WebCoreService.Instance.webServerWatcher is not null ? WebCoreService.Instance.webServerWatcher.GetProcessFileVersion() : "unknown";
                 case WebCorePluginInfo.ComponentType.WebCore:
                     return GetType().Assembly.GetName().Version is not null ? GetType().Assembly.GetName().Version!.ToString() : "unknown";

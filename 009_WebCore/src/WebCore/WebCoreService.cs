@@ -1,4 +1,5 @@
 using Drasazo;
+using Drasazo.Interop;
 using TordeTra.Shared.Common;
 using TordeTra.Shared.Interop;
 using TordeTra.Shared.Logging;
@@ -7,6 +8,7 @@ using static TordeTra.Shared.ProxyClients.WebCoreEvents;
 using static TordeTra.Shared.ProxyClients.WebCoreMethods;
 using TordeTra.Shared.Tools;
 using TordeTra.Tools;
+using Helpers = TordeTra.Shared.Tools.Helpers;
 using System.Runtime.Versioning;
 using WebCore.Plugins;
 
@@ -85,11 +87,11 @@ namespace WebCore
         {
             _isRun = true;
 
-            // The entries are joined with ';'. Child processes started after this inherit the
-            // resulting PATH, and StartPluginBackend reads it back for the plugin backends.
-            string[] paths = ["%PATH%", PlatformDrasazoEnvironment.Instance.DllPath, PlatformDrasazoEnvironment.Instance.WebPath, CommonDrasazoEnvironment.RootPath];
+            // The entries are joined with the path separator. Child processes started after this
+            // inherit the resulting PATH, and StartPluginBackend reads it back for the plugin backends.
+            string[] paths = [Environment.GetEnvironmentVariable("PATH") ?? "", PlatformDrasazoEnvironment.Instance.DllPath, PlatformDrasazoEnvironment.Instance.WebPath, CommonDrasazoEnvironment.RootPath];
             
-            Environment.SetEnvironmentVariable("PATH", string.Join(";", paths));
+            Environment.SetEnvironmentVariable("PATH", string.Join(Path.PathSeparator, paths));
 
             // StartSystem can call Stop itself, for example when the core interface is missing or
             // the key is invalid. That clears _isRun, so the loop below never runs.
@@ -142,7 +144,7 @@ namespace WebCore
 
             if (webServerWatcher != null)
             {
-                if (webServerWatcher.ProcessStatus == ProcessWatcher.ProcessStatusEnum.Running)
+                if (webServerWatcher.ProcessStatus == ProcessWatcher.ProcessStatusEnum.Started)
                 {
                     return;
                 }
@@ -205,7 +207,7 @@ namespace WebCore
 
             if (webServerWatcher != null)
             {
-                if (webServerWatcher.ProcessStatus == ProcessWatcher.ProcessStatusEnum.Running)
+                if (webServerWatcher.ProcessStatus == ProcessWatcher.ProcessStatusEnum.Started)
                 {
                     stopWebServerTask = new Task(() =>
                         {
@@ -432,7 +434,7 @@ namespace WebCore
         {
             if (coreWatcher != null)
             {
-                if (coreWatcher.ProcessStatus == ProcessWatcher.ProcessStatusEnum.Running)
+                if (coreWatcher.ProcessStatus == ProcessWatcher.ProcessStatusEnum.Started)
                 {
                     try
                     {
@@ -450,7 +452,7 @@ namespace WebCore
 
                 if (coreWatcher != null)
                 {
-                    if (coreWatcher.ProcessStatus == ProcessWatcher.ProcessStatusEnum.Running)
+                    if (coreWatcher.ProcessStatus == ProcessWatcher.ProcessStatusEnum.Started)
                     {
                         try
                         {
@@ -463,7 +465,7 @@ namespace WebCore
 
                 if (serverDbWatcher != null)
                 {
-                    if (serverDbWatcher.ProcessStatus == ProcessWatcher.ProcessStatusEnum.Running)
+                    if (serverDbWatcher.ProcessStatus == ProcessWatcher.ProcessStatusEnum.Started)
                     {
                         try
                         {

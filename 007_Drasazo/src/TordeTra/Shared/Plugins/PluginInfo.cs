@@ -43,7 +43,8 @@ public class WebCorePluginInfo : IPluginInfo {
         Ok,
         WrongPassword,
         RightsExpired,
-        Banned
+        Banned,
+        CoreNotOnline
     }
 
     public enum AuthEvent {
@@ -88,7 +89,8 @@ public class WebCorePluginInfo : IPluginInfo {
         ServerDB,
         WebCore,
         Server,
-        Client
+        Client,
+        ModelEditor
     };
 
     public string GetDescription() {

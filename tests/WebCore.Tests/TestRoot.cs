@@ -1,0 +1,59 @@
+using System.Security.Cryptography;
+using System.Text;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace WebCore.Tests;
+
+/// <summary>
+/// A root folder laid out as scripts/layout.sh does (the parts these tests need), with HOME holding
+/// the configdb that points at the test database (stubs/LibClient/setup-db.sh) and TMPDIR for the
+/// lock files. The test process works in it, as WebCore works in the root.
+/// </summary>
+public static class TestRoot
+{
+    public static readonly string Dir = Directory.CreateTempSubdirectory("webcore-tests").FullName;
+    public static readonly Guid CompId = Guid.NewGuid();
+    public static string Repo { get; private set; }
+
+    static TestRoot()
+    {
+        Repo = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(Repo, "TordeTra.sln")))
+            Repo = Path.GetDirectoryName(Repo)!;
+        var root = Path.Combine(Dir, "root");
+        Directory.CreateDirectory(Path.Combine(root, "web", "plugins"));
+        File.WriteAllText(Path.Combine(root, ".root"), "");
+        File.WriteAllText(Path.Combine(root, "system.json"), "{\"web\": {\"internal_port\": \"5092\", \"http_endpoint\": \"http://localhost:5090\"}}");
+        WriteAes(Path.Combine(root, "system.private"), "SECRET_KEY_PLACEHOLDER_32_BYTES!",
+            "{\"system_name\": \"webcoretests\", \"system_type\": \"server\", \"web\": {\"jwt_security_key\": \"0123456789abcdef0123456789abcdef\"}}");
+        var settings = Path.Combine(Dir, "home", ".tordezo", "drasazo", "webcoretests", "server", "settings");
+        Directory.CreateDirectory(settings);
+        WriteAes(Path.Combine(settings, "configdb"), "CONFIG_DB_KEY_PLACEHOLDER",
+            $"{{\"comp_id\": \"{CompId}\", \"dbms\": 1, \"dboptions\": {{\"drasazo\": {{\"base\": \"drasazo\", \"ip\": \"localhost\", \"login\": \"drasazo\", \"password\": \"drasazo\", \"port\": \"5432\"}}}}}}");
+        foreach (var exe in new[] { "server_db.exe", "core.exe" })
+            File.Copy(Path.Combine(Repo, "stubs", "HostProcesses", "host_process.sh"), Path.Combine(root, exe));
+        File.Copy(Path.Combine(ReportsManagerDll()), Path.Combine(root, "web", "plugins", "ReportsManager.Shared.dll"));
+        Directory.CreateDirectory(Path.Combine(Dir, "tmp"));
+        Environment.SetEnvironmentVariable("HOME", Path.Combine(Dir, "home"));
+        Environment.SetEnvironmentVariable("TMPDIR", Path.Combine(Dir, "tmp"));
+        Directory.SetCurrentDirectory(root);
+        AppDomain.CurrentDomain.ProcessExit += (_, _) => Directory.Delete(Dir, true);
+    }
+
+    private static string ReportsManagerDll() => Path.Combine(AppContext.BaseDirectory, "ReportsManager.Shared.dll");
+
+    /// <summary>Called before any WebCore type is touched: its module finds the root on load.</summary>
+    public static void Enter() { }
+
+    /// <summary>The AES form Helpers.DecryptAESFile reads: CBC, zero IV, no padding (JSON padded with spaces).</summary>
+    private static void WriteAes(string path, string key, string json)
+    {
+        var k = new byte[32];
+        Encoding.UTF8.GetBytes(key).CopyTo(k, 0);
+        using var aes = Aes.Create();
+        aes.Key = k;
+        File.WriteAllBytes(path, aes.EncryptCbc(Encoding.UTF8.GetBytes(json.PadRight((json.Length + 15) / 16 * 16)), new byte[16], PaddingMode.None));
+    }
+}
