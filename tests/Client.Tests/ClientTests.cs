@@ -84,7 +84,7 @@ class FakePlugin : IPluginInfo
 	public string[] GetTrFiles() => [];
 }
 
-public class ClientTests : BunitContext, IAsyncLifetime
+public partial class ClientTests : BunitContext, IAsyncLifetime
 {
 	readonly FakeServer _server = new();
 	readonly MemorySessionStorage _session = new();
@@ -217,7 +217,7 @@ class FakePluginsService : IPluginsService
 {
 	public event Action? OnPluginsListUpdated;
 	public event Action<Guid, TordeTra.Shared.Tools.ProcessWatcher.ProcessStatusEnum>? OnPluginStateChanged;
-	public List<IPluginInfo> GetPlugins() => [new FakePlugin()];
+	public List<IPluginInfo> GetPlugins() => [Plugin];
 	public List<IPluginInfo> GetPlugins(PluginType pluginType) => GetPlugins();
 	public Task ApplyAuthHeader(ISessionStorageService sessionStorage) => Task.CompletedTask;
 	public void AttemptToStartBackend(Guid id) { }
@@ -225,9 +225,13 @@ class FakePluginsService : IPluginsService
 	public Task<TordeTra.Shared.Tools.ProcessWatcher.ProcessStatusEnum> GetPluginBackendStatus(Guid id) => throw new NotSupportedException();
 	public IPluginInfo? GetPluginById(Guid id) => GetPlugins()[0];
 	public Task<List<LogMessage>> GetPluginLogs(Guid id) => throw new NotSupportedException();
-	public Type GetPluginRenderFragment(IPluginInfo pluginInfo) => null;
-	public JProductInfo GetProductInfo() => null;
-	public WFRInfo? GetUIPluginFileRevisionInfo(Guid id) => null;
+	public IPluginInfo Plugin = new FakePlugin();
+	public Type Main;
+	public Type GetPluginRenderFragment(IPluginInfo pluginInfo) => Main;
+	public JProductInfo Product;
+	public WFRInfo? Revision;
+	public JProductInfo GetProductInfo() => Product;
+	public WFRInfo? GetUIPluginFileRevisionInfo(Guid id) => Revision;
 	public Task InitAsync(Blazored.LocalStorage.ILocalStorageService localStorage, ISessionStorageService sessionStorage) => Task.CompletedTask;
 	public bool IsHubConnected() => true;
 }

@@ -126,3 +126,8 @@ window.getElementRect = function (element) {
 window.getDimensions = function () {
     return { width: window.innerWidth, height: window.innerHeight };
 };
+
+// Calls back InvokeBrowserResize(width, height) on every window resize.
+window.resizeListener = function (dotNetRef) {
+    window.addEventListener('resize', () => dotNetRef.invokeMethodAsync('InvokeBrowserResize', window.innerWidth, window.innerHeight));
+};

@@ -261,10 +261,10 @@ public class SystemWatcher : ComponentBase
 		}
 
 		var userIdClaim = authState.User.Claims.Where(x => x.Type == "userid").FirstOrDefault();
-		if (userIdClaim is not null)
+		// Operators carry their Drasazo user Guid; the admin's id is a number, and relogin is by
+		// Guid only, so an admin is not locked.
+		if (userIdClaim is not null && Guid.TryParse(userIdClaim.Value, out Guid userId))
 		{
-			// Guid.Parse throws if the claim is not a valid GUID.
-			Guid userId = Guid.Parse(userIdClaim.Value);
 			_userId = userId;
 		}
 
