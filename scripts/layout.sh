@@ -3,7 +3,7 @@
 # ARCHITECTURE "The root folder"), outside git:
 #   scripts/layout.sh [ROOT]          (ROOT defaults to ./run in the repository, ignored by git)
 # Settings (environment): SYSTEM_NAME (tordetra), SYSTEM_TYPE (server), WEB_INTERNAL_PORT (5002),
-# WEB_HTTP_PORT (5000), LOCALE (neu), DB_HOST (localhost), DB_PORT (5432), DB_NAME, DB_USER,
+# WEB_HTTP_PORT (5000), LOCALE (rus), DB_HOST (localhost), DB_PORT (5432), DB_NAME, DB_USER,
 # DB_PASSWORD (drasazo), COMP_ID (kept from the existing configdb, else new).
 # Writes the user's configdb under ~/.tordezo/drasazo/<SYSTEM_NAME>/<SYSTEM_TYPE>/settings/.
 set -euo pipefail
@@ -16,7 +16,7 @@ SYSTEM_NAME=${SYSTEM_NAME:-tordetra}
 SYSTEM_TYPE=${SYSTEM_TYPE:-server}
 WEB_INTERNAL_PORT=${WEB_INTERNAL_PORT:-5002}
 WEB_HTTP_PORT=${WEB_HTTP_PORT:-5000}
-LOCALE=${LOCALE:-neu}
+LOCALE=${LOCALE:-rus}
 
 command -v openssl >/dev/null || { echo "layout: openssl is needed (apt-get install openssl)" >&2; exit 1; }
 
@@ -65,7 +65,7 @@ else
     skip "the server (web/TordeTra.Shell.Server.dll)" 013_TordeTra/src
 fi
 client=$(project 006_TordeTra/src)
-if [ -n "$client" ] && [ ! -d "$root/web/wwwroot/_framework" ]; then
+if [ -n "$client" ]; then
     tmp=$(mktemp -d)
     if optional "$client" "$tmp"; then
         mkdir -p "$root/web/wwwroot"
@@ -84,8 +84,12 @@ for part in 003_Events/src 004_Connections/src 012_AlarmStatistics/src; do
     if [ -n "$p" ]; then optional "$p" "$root/web/reports/plugins" || true; else skip "a report plug-in (web/reports/plugins)" $part; fi
 done
 
-# locale/<locale>/ (the .tr files) and assets/ (missing art named in the code: blank placeholder).
+# locale/<locale>/ (the .tr files) and assets/ from the projects' folders; missing art named in the
+# code gets a blank placeholder.
 mkdir -p "$root/locale/$LOCALE" "$root/assets"
+for dir in "$repo"/0*/locale "$repo"/0*/assets; do
+    cp -r "$dir/." "$root/$(basename "$dir")/"
+done
 grep -rhoE --include='*.cs' --include='*.razor' --include='*.html' --include='*.css' \
     'assets/[A-Za-z0-9_./-]+\.(png|svg)' "$repo"/0*/ | sort -u | while read -r art; do
     [ -e "$root/$art" ] && continue

@@ -142,7 +142,7 @@ public class ServerPluginsService : IAsyncDisposable
             return false;
         if (Guid.TryParse(userId,out Guid userGuid))
         {
-            if (plugin.Type == PluginType.FrontEnd)
+            if (plugin.Type == PluginType.Admin)
                 return false;
             if (plugin.PermissionName == null)
                 return true;

@@ -6,7 +6,7 @@ using TordeTra.Shared.Plugins.HubClients;
 using TordeTra.Shared.ProxyClients;
 using TordeTra.Shared.Services;
 using TordeTra.Shared.Tools;
-using TordeTra.Shared.Tools.ProcessWatcher;
+using static TordeTra.Shared.Tools.ProcessWatcher;
 
 namespace TordeTra.Services;
 
@@ -19,8 +19,8 @@ public class WebCoreService : IWebCoreService,IAsyncDisposable
     public WebCoreService(IUriGetter uriGetter,UniversalHubClient uniClient)
     {
         Uri uri = uriGetter.GetUri("");
-        var webCoreHudUri = Helpers.MakeHubUriTo(HubConstants.HubTypes.WebCore, uri);
-        var globalHubUri = Helpers.MakeHubUriTo(HubConstants.HubTypes.Global, uri);
+        var webCoreHudUri = Helpers.MakeHubUriTo(HubConstants.HubTypes.WebCore, uri.ToString());
+        var globalHubUri = Helpers.MakeHubUriTo(HubConstants.HubTypes.Global, uri.ToString());
         SharedLoggerManager.GetLogger().Log($"webCoreHubUri: {webCoreHudUri} , globalHubUri: {globalHubUri}");
 
         BaseFrontEndHubClient wchc = new WebCorePluginInfo().MakeFrontEndHubClient(this, webCoreHudUri, null,new System.Net.Http.HttpClient());
@@ -54,7 +54,7 @@ public class WebCoreService : IWebCoreService,IAsyncDisposable
             await _uniClient.Connect();
             _client.OnSystemStateChanged += (ProcessStatusEnum[] states) =>
             {
-                _uniClient.BroadcastSystemStateChanged(states[0]==ProcessStatusEnum.Running);
+                _uniClient.BroadcastSystemStateChanged(states[0]==ProcessStatusEnum.Started);
             };
 
         }
@@ -101,7 +101,7 @@ public class WebCoreService : IWebCoreService,IAsyncDisposable
         catch (HubException)
         {
         }
-        return WebCorePluginInfo.LoginResult.Error;
+        return WebCorePluginInfo.LoginResult.Unknown;
     }
 
     public async Task<bool?> SendAuthEvent(WebCorePluginInfo.AuthEvent authEvent, Guid userId, string addInfo)
@@ -184,7 +184,7 @@ public class WebCoreService : IWebCoreService,IAsyncDisposable
             ProcessStatusEnum[]? status = await this._client.GetSystemStatus();
             if (status != null && status.Length > 0)
             {
-                return status[0] == ProcessStatusEnum.Running;
+                return status[0] == ProcessStatusEnum.Started;
             }
         }
         catch (HubException)

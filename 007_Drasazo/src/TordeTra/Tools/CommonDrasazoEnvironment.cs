@@ -64,7 +64,7 @@ public class CommonDrasazoEnvironment
     /// AES accepts only 16, 24 or 32 byte keys, and ASCII gives one byte per character, so the
     /// string's length must be one of these.
     /// </summary>
-    private static readonly byte[] _systemPrivateSecret = Encoding.ASCII.GetBytes("REPLACE_WITH_32_BYTE_SECRET_KEY!");
+    private static readonly byte[] _systemPrivateSecret = Encoding.ASCII.GetBytes("SECRET_KEY_PLACEHOLDER_32_BYTES!");
 
     /// <summary>
     /// Lazy in its default mode builds exactly one instance, even when the first accesses run

@@ -33,6 +33,6 @@ namespace TordeTra.Shared.Services
         /// false.
         /// </summary>
         Task<bool?> GetSystemStatusFlat();
-        Task<bool?> SendAuthEvent(Plugins.WebCorePluginInfo.AuthEvent authEvent, Guid userId, string addInfo);
+        Task<bool?> SendAuthEvent(Plugins.WebCorePluginInfo.AuthEvent authEvent, Guid userId, string addInfo = null);
     }
 }

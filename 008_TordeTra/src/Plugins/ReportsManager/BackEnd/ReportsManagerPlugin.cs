@@ -640,7 +640,7 @@ namespace TordeTra.Plugins.ReportsManager.BackEnd
 
                 _reports.Remove(reportData);
 
-                var pair = _plugins.FirstOrDefault(x => x.Value.ReportData.ReportRequest?.Id == report.Id);
+                var pair = _plugins.FirstOrDefault(x => x.Value.ReportData?.ReportRequest?.Id == report.Id);
                 if (pair.Value != null)
                     pair.Value.AbortReport();
 

@@ -97,7 +97,7 @@ namespace TordeTra.Shell.Server.Controllers
             var claims = new List<Claim>()
             {
                 new Claim("userid", user.Id.ToString()),
-                new Claim("http://schemas.microsoft.com/ws/2008/06/identity/claims/role", UserRole.Admin.ToString())
+                new Claim("http://schemas.microsoft.com/ws/2008/06/identity/claims/role", UserRole.Administrator.ToString())
             };
 
             string token = CreateToken(claims);
@@ -115,8 +115,8 @@ namespace TordeTra.Shell.Server.Controllers
             if (IsConnectionIsBanned(remoteIp))
             {
                 var bannedDue = (bc?.BannedDue ?? DateTime.MinValue);
-                await _core.SendAuthEvent(AuthEvent.OpLoginAuthDenied, login.UserId);
-                return BadRequest(((int)LoginResult.BANNED).ToString() + "," + bannedDue.ToString("O"));
+                await _core.SendAuthEvent(AuthEvent.AuthError, login.UserId);
+                return BadRequest(((int)LoginResult.Banned).ToString() + "," + bannedDue.ToString("O"));
             }
 
             var segmentedPw = DecryptSegmentedPw(login.SegmentedPassword);
@@ -126,10 +126,10 @@ namespace TordeTra.Shell.Server.Controllers
             {
                 var loginResult = await _core.Login(login.UserId, arcPw.ToLower());
 
-                if (loginResult != LoginResult.OK)
+                if (loginResult != LoginResult.Ok)
                 {
                     _logger.Warning("Failed attempt to login operator: " + login.Fullname);
-                    await _core.SendAuthEvent(AuthEvent.OpLoginAuthDenied, login.UserId);
+                    await _core.SendAuthEvent(AuthEvent.AuthError, login.UserId);
 
                     AddFailedLoginAttempt(remoteIp);
 
@@ -143,8 +143,8 @@ namespace TordeTra.Shell.Server.Controllers
                             lastIp = lastIp.Substring(lastIp.IndexOf("::ffff:") + 7, lastIp.Length - lastIp.IndexOf("::ffff:") - 7);
                         }
 
-                        await _core.SendAuthEvent(AuthEvent.IpClientBanned, login.UserId, $"Клиент({lastIp}) заблокирован до {bannedDue:HH:mm:ss}");
-                        return BadRequest(((int)LoginResult.BANNED).ToString() + "," + bannedDue.ToString("O"));
+                        await _core.SendAuthEvent(AuthEvent.Ban, login.UserId, $"Клиент({lastIp}) заблокирован до {bannedDue:HH:mm:ss}");
+                        return BadRequest(((int)LoginResult.Banned).ToString() + "," + bannedDue.ToString("O"));
                     }
                     return BadRequest(loginResult);
                 }
@@ -152,17 +152,17 @@ namespace TordeTra.Shell.Server.Controllers
                 var claims = new List<Claim>()
                 {
                     new Claim("userid", login.UserId.ToString()),
-                    new Claim("http://schemas.microsoft.com/ws/2008/06/identity/claims/role", UserRole.User.ToString())
+                    new Claim("http://schemas.microsoft.com/ws/2008/06/identity/claims/role", UserRole.Operator.ToString())
                 };
 
                 var token = CreateToken(claims);
-                await _core.SendAuthEvent(AuthEvent.OpLoginAuthOk, login.UserId);
+                await _core.SendAuthEvent(AuthEvent.Authorize, login.UserId);
                 bc?.Reset();
                 return Ok(token);
             }
             catch { }
 
-            return BadRequest(LoginResult.BadRequest);
+            return BadRequest(LoginResult.Unknown);
         }
 
         private string DecryptSegmentedPw(List<string> segmentedChipheredPw)
@@ -190,7 +190,7 @@ namespace TordeTra.Shell.Server.Controllers
 
             Guid GUID = Guid.Parse(userId);
 
-            await _core.SendAuthEvent(AuthEvent.OperatorLogout, GUID);
+            await _core.SendAuthEvent(AuthEvent.Logout, GUID);
 
             return Ok();
         }

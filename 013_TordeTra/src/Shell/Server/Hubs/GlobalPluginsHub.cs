@@ -1,5 +1,5 @@
 using TordeTra.Shared.Plugins.HubClients;
-using TordeTra.Shared.Tools.ProcessWatcher;
+using static TordeTra.Shared.Tools.ProcessWatcher;
 using TordeTra.Shell.Server.Hubs.Utils;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Identity;

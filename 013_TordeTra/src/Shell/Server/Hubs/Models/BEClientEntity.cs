@@ -32,7 +32,7 @@ internal class BEClientEntity {
 
                 // Sent after the lock is released, because await is not allowed inside a lock.
                 if(feClientsConnIdToNotify.Count>0) {
-                    await hubContext.Clients.Clients(feClientsConnIdToNotify).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.Connected);
+                    await hubContext.Clients.Clients(feClientsConnIdToNotify).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.Available);
                 }
             } else {
                 List<string> feClientsConnIdToNotify = [];
@@ -47,7 +47,7 @@ internal class BEClientEntity {
                 }
 
                 if(feClientsConnIdToNotify.Count>0) {
-                    await hubContext.Clients.Clients(feClientsConnIdToNotify).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.InQueue);
+                    await hubContext.Clients.Clients(feClientsConnIdToNotify).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.LimitExceed);
                 }
             }
         }

@@ -97,8 +97,8 @@ public class HubClientsManager<T> : IHubClientsManager<T> where T : Hub
         {
             bEClientEntity.RegisterBEClient(connId, out var feToNotifyInConnectionState, out var feNotifyInQueue);
 
-            await _hubCtx.Clients.Clients(feToNotifyInConnectionState).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.Connected);
-            await _hubCtx.Clients.Clients(feNotifyInQueue).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.Queue);
+            await _hubCtx.Clients.Clients(feToNotifyInConnectionState).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.Available);
+            await _hubCtx.Clients.Clients(feNotifyInQueue).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.LimitExceed);
         }
         else
         {
@@ -120,19 +120,19 @@ public class HubClientsManager<T> : IHubClientsManager<T> where T : Hub
             {
                 if (!string.IsNullOrEmpty(bEClientEntity.BEConnectionId))
                 {
-                    await _hubCtx.Clients.Client(bEClientEntity.BEConnectionId).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_FE_CONNECTION_STATE, feClientConnId, userId, FEClientConnectionState.Joined);
+                    await _hubCtx.Clients.Client(bEClientEntity.BEConnectionId).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_FE_CONNECTION_STATE, feClientConnId, userId, FEClientConnectionState.Connected);
 
                     var feClientProxy = _hubCtx.Clients.Client(feClientConnId);
-                    await feClientProxy.SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.Connected);
+                    await feClientProxy.SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.Available);
                 }
                 else
                 {
-                    await _hubCtx.Clients.Client(feClientConnId).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.BackQueue);
+                    await _hubCtx.Clients.Client(feClientConnId).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.Disconnected);
                 }
             }
             else
             {
-                await _hubCtx.Clients.Client(feClientConnId).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.Queue);
+                await _hubCtx.Clients.Client(feClientConnId).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.LimitExceed);
             }
         }
         else
@@ -143,7 +143,7 @@ public class HubClientsManager<T> : IHubClientsManager<T> where T : Hub
 
             _beClientEntities[pGuid] = newBEClientEntity;
 
-            await _hubCtx.Clients.Client(feClientConnId).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.BackQueue);
+            await _hubCtx.Clients.Client(feClientConnId).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.Disconnected);
         }
     }
 
@@ -155,7 +155,7 @@ public class HubClientsManager<T> : IHubClientsManager<T> where T : Hub
             {
                 if (bEClientEntity.OnBEClientDisconnect(out var feToNotify))
                 {
-                    await _hubCtx.Clients.Clients(feToNotify).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.BackQueue);
+                    await _hubCtx.Clients.Clients(feToNotify).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.Disconnected);
                 }
                 return;
             }
@@ -163,12 +163,12 @@ public class HubClientsManager<T> : IHubClientsManager<T> where T : Hub
             bool thereIsNextToConnectClient = bEClientEntity.OnFEClientDisconnect(disconnectedConnId, out var userId, out var feClientInfoToNotify);
             if (thereIsNextToConnectClient && !string.IsNullOrEmpty(bEClientEntity.BEConnectionId))
             {
-                await _hubCtx.Clients.Client(bEClientEntity.BEConnectionId).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_FE_CONNECTION_STATE, disconnectedConnId, userId, FEClientConnectionState.Left);
+                await _hubCtx.Clients.Client(bEClientEntity.BEConnectionId).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_FE_CONNECTION_STATE, disconnectedConnId, userId, FEClientConnectionState.Disconnected);
 
                 if (feClientInfoToNotify != null)
                 {
-                    await _hubCtx.Clients.Client(bEClientEntity.BEConnectionId).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_FE_CONNECTION_STATE, feClientInfoToNotify.ConnId, feClientInfoToNotify.UserId, FEClientConnectionState.Joined);
-                    await _hubCtx.Clients.Client(feClientInfoToNotify.ConnId).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.Connected);
+                    await _hubCtx.Clients.Client(bEClientEntity.BEConnectionId).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_FE_CONNECTION_STATE, feClientInfoToNotify.ConnId, feClientInfoToNotify.UserId, FEClientConnectionState.Connected);
+                    await _hubCtx.Clients.Client(feClientInfoToNotify.ConnId).SendAsync(GlobalHubConstants.HubMethods.RECEIVE_UPDATE_BE_CONNECTION_STATE, BEClientConnectionState.Available);
                 }
 
                 break;
