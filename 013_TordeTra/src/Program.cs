@@ -67,6 +67,13 @@ if (!app.Environment.IsDevelopment())
 app.UseCustomHttpsRedirection();
 app.UseBlazorFrameworkFiles();
 app.UseStaticFiles();
+// The client reads its texts as locale/<locale>/<file> from the root's locale folder.
+app.UseStaticFiles(new StaticFileOptions
+{
+    FileProvider = new Microsoft.Extensions.FileProviders.PhysicalFileProvider(PlatformDrasazoEnvironment.Instance.LocalePath),
+    RequestPath = "/locale",
+    ServeUnknownFileTypes = true,
+});
 app.UseRouting();
 app.UseAuthentication();
 app.UseAuthorization();

@@ -95,7 +95,7 @@ public class WFileRevisionService : IFileRevisionService
         {
             var pathToFile = Path.Combine("_framework", fileName);
             Console.WriteLine("Path: " + pathToFile);
-            var fs = await _httpClient.GetStreamAsync(pathToFile);
+            var fs = new MemoryStream(await _httpClient.GetByteArrayAsync(pathToFile));
             Console.WriteLine("resp != null" + fs?.ToString() != null);
             // The WebAssembly path always disposes the stream through its BinaryReader.
             var res = WFileRevisionParser.BinaryRevision(fs, true, true);

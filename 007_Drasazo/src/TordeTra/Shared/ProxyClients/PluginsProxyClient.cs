@@ -47,7 +47,9 @@ public class PluginsProxyClient<T> : BaseProxyClient
     try
     {
       // Errors are logged and turned into null. The file name is appended to the query unescaped.
-      return await _client.GetStreamAsync(GetURL(METHOD_GET_ASSEMBLY) + "?filename=" + fileName);
+      // The whole body is read, so the stream can be measured and seeked (a browser response
+      // stream can be neither).
+      return new MemoryStream(await _client.GetByteArrayAsync(GetURL(METHOD_GET_ASSEMBLY) + "?filename=" + fileName));
     }
     catch (Exception ex)
     {
@@ -61,8 +63,8 @@ public class PluginsProxyClient<T> : BaseProxyClient
   {
     try
     {
-      return await _client.GetStreamAsync(GetURL(METHOD_GET_ASSEMBLY_BY_FULL_NAME)
-        + "?fullname=" + fullName);
+      return new MemoryStream(await _client.GetByteArrayAsync(GetURL(METHOD_GET_ASSEMBLY_BY_FULL_NAME)
+        + "?fullname=" + fullName));
     }
     catch (FileNotFoundException)
     {

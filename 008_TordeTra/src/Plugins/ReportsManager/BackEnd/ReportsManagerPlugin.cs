@@ -124,9 +124,10 @@ namespace TordeTra.Plugins.ReportsManager.BackEnd
 
         protected override async Task<List<ReportPlugin>> GetPlugins(BEHubContext context, CancellationToken? ct = null)
         {
-            if (_webCoreClient != null && context.UserId != null)
+            // The shell's own administrator has a numeric id and no core user: no report plug-ins.
+            if (_webCoreClient != null && Guid.TryParse(context.UserId, out var userGuid))
             {
-                string? permissionsJString = await _webCoreClient.GetUserPermissions(Guid.Parse(context.UserId));
+                string? permissionsJString = await _webCoreClient.GetUserPermissions(userGuid);
                 if (permissionsJString != null && TordeTra.Shared.Tools.Helpers.TryDeserialize<ArcUserPermissions>(permissionsJString, out var userPermissions, true) && userPermissions != null)
                 {
                     if (userPermissions.Reports == ArcUserPermissions.PermissionStatus.Allowed) return _reportPlugins;
