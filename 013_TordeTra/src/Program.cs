@@ -70,7 +70,7 @@ app.UseStaticFiles();
 // The client reads its texts as locale/<locale>/<file> from the root's locale folder.
 app.UseStaticFiles(new StaticFileOptions
 {
-    FileProvider = new Microsoft.Extensions.FileProviders.PhysicalFileProvider(PlatformDrasazoEnvironment.Instance.LocalePath),
+    FileProvider = new Microsoft.Extensions.FileProviders.PhysicalFileProvider(Directory.CreateDirectory(PlatformDrasazoEnvironment.Instance.LocalePath).FullName),
     RequestPath = "/locale",
     ServeUnknownFileTypes = true,
 });
