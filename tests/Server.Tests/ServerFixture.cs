@@ -46,6 +46,7 @@ public sealed class ServerFixture : IAsyncLifetime
         File.WriteAllText(Path.Combine(Root, "assets", "fonts", "fonts.json"),
             """{ "fonts_family_file_hookups": { "web": [ { "family": "Test Sans", "file": "test.woff2" } ] } }""");
         Directory.CreateDirectory(Path.Combine(Root, "web", "plugins"));
+        Directory.CreateDirectory(Path.Combine(Root, "locale"));
         File.WriteAllBytes(Path.Combine(Root, "web", "plugins", LimitedPlugin + ".Shared.dll"), AssemblyBytes);
         // The root is found from web/, the server's working directory, and kept for the process;
         // the factory then finds its manifest in the test's own folder.
@@ -57,7 +58,14 @@ public sealed class ServerFixture : IAsyncLifetime
         Factory = new WebApplicationFactory<Program>();
         Factory.UseKestrel();
         Factory.StartServer();
+        await ConnectWebCore();
+    }
 
+    /// <summary>The stand-in WebCore back end; a test that connects the real one takes it off first.</summary>
+    public ValueTask DisconnectWebCore() => _webCore.DisposeAsync();
+
+    public async Task ConnectWebCore()
+    {
         _webCore = new(new WebCorePluginInfo(), Helpers.MakeHubUriTo(HubConstants.HubTypes.WebCore, InternalUri.ToString()));
         _webCore.CreateMethod<List<Plugin>>(WebCoreMethods.Methods.GetPlugins, (c, ct) =>
             [new Plugin { Name = LimitedPlugin, Guid = LimitedGuid, HasDiServices = true }]);
@@ -99,11 +107,13 @@ public sealed class ServerFixture : IAsyncLifetime
         return port;
     }
 
-    private static void WriteAes(string path, string json)
+    public static void WriteAes(string path, string json, string key = "SECRET_KEY_PLACEHOLDER_32_BYTES!")
     {
         var bytes = Encoding.UTF8.GetBytes(json.PadRight((json.Length + 15) / 16 * 16));
         using var aes = Aes.Create();
-        aes.Key = "SECRET_KEY_PLACEHOLDER_32_BYTES!"u8.ToArray();
+        var k = new byte[32];
+        Encoding.UTF8.GetBytes(key).CopyTo(k, 0);
+        aes.Key = k;
         File.WriteAllBytes(path, aes.EncryptCbc(bytes, new byte[16], PaddingMode.None));
     }
 
