@@ -1,5 +1,9 @@
 using System.Diagnostics;
+using System.Net.Http.Json;
+using System.Text;
+using TordeTra.Plugins.ReportsManager;
 using Xunit;
+using static TordeTra.Shared.Tools.ProcessWatcher;
 
 namespace WebCore.Tests;
 
@@ -33,5 +37,92 @@ public class StartTests
         Assert.Contains("server_db.exe (stand-in): stopped", printed);
         Assert.DoesNotContain("Trying to login", printed);
         Assert.EndsWith("exit graceful", printed.TrimEnd());
+    }
+
+    /// <summary>
+    /// Without a running core: WebCore starts the server through the app host stand-in and, once
+    /// its WebCorePlugin is connected, the ReportsManager back end; a back end that exits is
+    /// reported, started again, and its state reaches the server's plug-in list.
+    /// </summary>
+    [Fact]
+    public async Task StartBringsUpTheServerAndStartsAnExitedBackEndAgain()
+    {
+        TestRoot.Enter();
+        // A root of its own (removed at the end): the test root's files, and the build outputs placed
+        // as scripts/layout.sh places them (the test's own configuration).
+        var root = Directory.CreateTempSubdirectory("webcore-start").FullName;
+        foreach (var file in new[] { ".root", "system.json", "system.private" })
+            File.Copy(file, Path.Combine(root, file));
+        var config = Path.GetFileName(Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory)));
+        foreach (var (project, to) in new[] { ("013_TordeTra", "web"), ("011_TordeTra", "web/plugins"),
+                     ("010_TordeTraPluginsReportsManager", "web/plugins"), ("008_TordeTra", "web/plugins") })
+            CopyDir(Path.Combine(TestRoot.Repo, project, "src", "bin", config!, "net10.0"), Path.Combine(root, to));
+        Directory.CreateDirectory(Path.Combine(root, "locale"));
+        Directory.CreateDirectory(Path.Combine(root, "dll", "dotnet"));
+        File.Copy(Path.Combine(TestRoot.Repo, "stubs", "AppHost", "web_apphost.exe"), Path.Combine(root, "dll", "dotnet", "web_apphost.exe"), true);
+
+        var printed = new StringBuilder();
+        using var webCore = new Process { StartInfo = new("dotnet", [Path.Combine(AppContext.BaseDirectory, "WebCore.dll")])
+            { WorkingDirectory = root, RedirectStandardOutput = true, RedirectStandardError = true } };
+        webCore.OutputDataReceived += (_, e) => { lock (printed) printed.AppendLine(e.Data); };
+        webCore.ErrorDataReceived += (_, e) => { lock (printed) printed.AppendLine(e.Data); };
+        webCore.Start();
+        webCore.BeginOutputReadLine();
+        webCore.BeginErrorReadLine();
+        using var http = new HttpClient { BaseAddress = new("http://localhost:5092/"), Timeout = TimeSpan.FromSeconds(5) };
+        var plugin = new ReportsManagerPI().GetGuid();
+        async Task<ProcessStatusEnum?> State()
+        {
+            try { return await http.GetFromJsonAsync<ProcessStatusEnum>($"Plugins/getPluginBackendStatus?guid={plugin}"); }
+            catch (HttpRequestException) { return null; }
+        }
+        async Task Until(Func<Task<bool>> done, string what)
+        {
+            for (var end = DateTime.Now.AddSeconds(60); !await done(); await Task.Delay(100))
+                Assert.True(DateTime.Now < end, $"{what}; WebCore printed:\n{printed}");
+        }
+        try
+        {
+            await Until(async () => await State() == ProcessStatusEnum.Started && Started(webCore.Id, "ReportsManager.BackEnd.dll").Length == 1,
+                "the server's list did not show the back end started");
+            var first = Started(webCore.Id, "ReportsManager.BackEnd.dll")[0];
+            Assert.Single(Started(webCore.Id, "TordeTra.Shell.Server.dll"));
+
+            Process.GetProcessById(first).Kill();
+            await Until(async () => await State() != ProcessStatusEnum.Started, "the exit did not reach the server's list");
+            await Until(async () => await State() == ProcessStatusEnum.Started && Started(webCore.Id, "ReportsManager.BackEnd.dll") is [var again] && again != first,
+                "the back end was not started again");
+            lock (printed)
+                Assert.Contains("[ReportsManager.BackEnd.dll] has exited!", printed.ToString());
+        }
+        finally
+        {
+            webCore.Kill(true);
+            webCore.WaitForExit();
+            await Until(() => Task.FromResult(Started(webCore.Id, "").Length == 0), "processes were left behind");
+            Directory.Delete(root, true);
+        }
+    }
+
+    /// <summary>The live processes WebCore started (-parentId) running the given dll.</summary>
+    private static int[] Started(int webCore, string dll) => Directory.GetDirectories("/proc")
+        .Select(Path.GetFileName).Where(pid => pid!.All(char.IsAsciiDigit))
+        .Where(pid => CommandLine(pid!) is var line && line.Contains(dll) && line.Contains($"-parentId {webCore} "))
+        .Select(int.Parse!).ToArray();
+
+    private static string CommandLine(string pid)
+    {
+        try { return File.ReadAllText($"/proc/{pid}/cmdline").Replace('\0', ' '); }
+        catch (IOException) { return ""; }
+    }
+
+    private static void CopyDir(string from, string to)
+    {
+        foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+        {
+            var target = Path.Combine(to, Path.GetRelativePath(from, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target)!);
+            File.Copy(file, target, true);
+        }
     }
 }

@@ -27,7 +27,7 @@ public static class TestRoot
         File.WriteAllText(Path.Combine(root, ".root"), "");
         File.WriteAllText(Path.Combine(root, "system.json"), "{\"web\": {\"internal_port\": \"5092\", \"http_endpoint\": \"http://localhost:5090\"}}");
         WriteAes(Path.Combine(root, "system.private"), "SECRET_KEY_PLACEHOLDER_32_BYTES!",
-            "{\"system_name\": \"webcoretests\", \"system_type\": \"server\", \"web\": {\"jwt_security_key\": \"0123456789abcdef0123456789abcdef\"}}");
+            $"{{\"system_name\": \"webcoretests\", \"system_type\": \"server\", \"web\": {{\"jwt_security_key\": \"{new string('k', 64)}\", \"backends_auth_pw\": \"be-pw\"}}}}");
         var settings = Path.Combine(Dir, "home", ".tordezo", "drasazo", "webcoretests", "server", "settings");
         Directory.CreateDirectory(settings);
         WriteAes(Path.Combine(settings, "configdb"), "CONFIG_DB_KEY_PLACEHOLDER",
