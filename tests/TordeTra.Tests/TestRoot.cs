@@ -26,8 +26,9 @@ public static class TestRoot
         WriteAes(System.IO.Path.Combine(root, "system.private"),
             $$"""{ "system_name": "{{SystemName}}", "system_type": "{{SystemType}}", "web": { "jwt_security_key": "{{JwtKey}}" } }""",
             "SECRET_KEY_PLACEHOLDER_32_BYTES!"u8.ToArray());
-        var settings = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile),
-            ".tordezo", "drasazo", SystemName, SystemType, "settings");
+        // The user's settings folder is under HOME: a home of the test's own.
+        Environment.SetEnvironmentVariable("HOME", System.IO.Path.Combine(root, "home"));
+        var settings = System.IO.Path.Combine(root, "home", ".tordezo", "drasazo", SystemName, SystemType, "settings");
         Directory.CreateDirectory(settings);
         var configKey = new byte[32];
         Encoding.Default.GetBytes("CONFIG_DB_KEY_PLACEHOLDER").CopyTo(configKey, 0);
