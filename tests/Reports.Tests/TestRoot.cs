@@ -1,3 +1,4 @@
+using TordeTra.TestSupport;
 using System.Security.Cryptography;
 using System.Text;
 using static System.IO.Path;
@@ -24,12 +25,12 @@ public static class TestRoot
         var root = Directory.CreateTempSubdirectory("tordetra-reports-").FullName;
         File.WriteAllText(Combine(root, ".root"), "");
         File.WriteAllText(Combine(root, "system.json"), """{ "web": { "internal_port": "5703" }, "locale": "rus" }""");
-        WriteAes(Combine(root, "system.private"), "SECRET_KEY_PLACEHOLDER_32_BYTES!",
-            $$"""{ "system_name": "tests", "system_type": "r{{Environment.ProcessId}}", "web": { "jwt_security_key": "a-test-jwt-key-of-thirty-two-bytes-at-least" } }""");
+        AesFile.Write(Combine(root, "system.private"),
+            $$"""{ "system_name": "tests", "system_type": "r{{Environment.ProcessId}}", "web": { "jwt_security_key": "a-test-jwt-key-of-thirty-two-bytes-at-least" } }""", "SECRET_KEY_PLACEHOLDER_32_BYTES!");
         var settings = Directory.CreateDirectory(Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile),
             ".tordezo", "drasazo", "tests", "r" + Environment.ProcessId, "settings")).FullName;
-        WriteAes(Combine(settings, "configdb"), "CONFIG_DB_KEY_PLACEHOLDER\0\0\0\0\0\0\0",
-            $$"""{ "comp_id": "{{CompId}}", "dbms": 1, "dboptions": { "main": { "base": "drasazo", "ip": "localhost", "login": "drasazo", "password": "drasazo", "port": "5432" } } }""");
+        AesFile.Write(Combine(settings, "configdb"),
+            $$"""{ "comp_id": "{{CompId}}", "dbms": 1, "dboptions": { "main": { "base": "drasazo", "ip": "localhost", "login": "drasazo", "password": "drasazo", "port": "5432" } } }""", "CONFIG_DB_KEY_PLACEHOLDER");
         foreach (var folder in new[] { "dll/dotnet", "web/wwwroot/_framework", "web/reports/plugins", "locale/rus/web/reports/plugins" })
             Directory.CreateDirectory(Combine(root, folder));
         var repo = GetFullPath(Combine(AppContext.BaseDirectory, "../../../../.."));
@@ -42,12 +43,4 @@ public static class TestRoot
         return root;
     }
 
-    private static void WriteAes(string path, string key, string json)
-    {
-        var bytes = Encoding.UTF8.GetBytes(json);
-        Array.Resize(ref bytes, (bytes.Length + 15) / 16 * 16);
-        using var aes = Aes.Create();
-        aes.Key = Encoding.ASCII.GetBytes(key);
-        File.WriteAllBytes(path, aes.EncryptCbc(bytes, new byte[16], PaddingMode.None));
-    }
 }

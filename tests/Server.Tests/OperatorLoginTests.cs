@@ -1,3 +1,4 @@
+using TordeTra.TestSupport;
 using System.Text.Json;
 using Drasazo;
 using Npgsql;
@@ -32,7 +33,7 @@ public class OperatorLoginTests
         // configdb of the root's system, in a HOME of the test root.
         Environment.SetEnvironmentVariable("HOME", Path.Combine(server.Root, "home"));
         Directory.CreateDirectory(PlatformDrasazoEnvironment.Instance.SettingsPath);
-        ServerFixture.WriteAes(PlatformDrasazoEnvironment.Instance.ConfigDBFile, $$$"""{"comp_id": "{{{Guid.NewGuid()}}}", "dbms": 1, "dboptions": {"drasazo": {"base": "drasazo", "ip": "localhost", "login": "drasazo", "password": "drasazo", "port": "5432"} } }""", "CONFIG_DB_KEY_PLACEHOLDER");
+        AesFile.Write(PlatformDrasazoEnvironment.Instance.ConfigDBFile, $$$"""{"comp_id": "{{{Guid.NewGuid()}}}", "dbms": 1, "dboptions": {"drasazo": {"base": "drasazo", "ip": "localhost", "login": "drasazo", "password": "drasazo", "port": "5432"} } }""", "CONFIG_DB_KEY_PLACEHOLDER");
         await using var db = NpgsqlDataSource.Create("Host=localhost;Port=5432;Username=drasazo;Password=drasazo;Database=drasazo");
         var user = Guid.NewGuid();
         var @params = JsonSerializer.Serialize(new Dictionary<string, object> { ["user_name"] = "Ivan", ["surname"] = "Petrov", ["patronymic"] = "P",

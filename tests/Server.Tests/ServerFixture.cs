@@ -1,3 +1,4 @@
+using TordeTra.TestSupport;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
@@ -40,8 +41,8 @@ public sealed class ServerFixture : IAsyncLifetime
                        "plugins_settings": { "max_connections": { "{{LimitedPlugin}}": "1" } } },
               "default_font": { "family": "Test Sans", "size": 12 } }
             """);
-        WriteAes(Path.Combine(Root, "system.private"),
-            $$"""{ "system_name": "servertests", "system_type": "t{{Environment.ProcessId}}", "web": { "jwt_security_key": "{{new string('k', 64)}}", "backends_auth_pw": "be-pw" } }""");
+        AesFile.Write(Path.Combine(Root, "system.private"),
+            $$"""{ "system_name": "servertests", "system_type": "t{{Environment.ProcessId}}", "web": { "jwt_security_key": "{{new string('k', 64)}}", "backends_auth_pw": "be-pw" } }""", "SECRET_KEY_PLACEHOLDER_32_BYTES!");
         Directory.CreateDirectory(Path.Combine(Root, "assets", "fonts"));
         File.WriteAllText(Path.Combine(Root, "assets", "fonts", "fonts.json"),
             """{ "fonts_family_file_hookups": { "web": [ { "family": "Test Sans", "file": "test.woff2" } ] } }""");
@@ -107,15 +108,6 @@ public sealed class ServerFixture : IAsyncLifetime
         return port;
     }
 
-    public static void WriteAes(string path, string json, string key = "SECRET_KEY_PLACEHOLDER_32_BYTES!")
-    {
-        var bytes = Encoding.UTF8.GetBytes(json.PadRight((json.Length + 15) / 16 * 16));
-        using var aes = Aes.Create();
-        var k = new byte[32];
-        Encoding.UTF8.GetBytes(key).CopyTo(k, 0);
-        aes.Key = k;
-        File.WriteAllBytes(path, aes.EncryptCbc(bytes, new byte[16], PaddingMode.None));
-    }
 
     private class UriGetter(Uri uri) : IUriGetter
     {

@@ -1,3 +1,4 @@
+using TordeTra.TestSupport;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -23,28 +24,18 @@ public static class TestRoot
         var root = Directory.CreateTempSubdirectory("tordetra-root-").FullName;
         File.WriteAllText(System.IO.Path.Combine(root, ".root"), "");
         File.WriteAllText(System.IO.Path.Combine(root, "system.json"), """{ "web": { "internal_port": "5702" }, "locale": "rus" }""");
-        WriteAes(System.IO.Path.Combine(root, "system.private"),
+        AesFile.Write(System.IO.Path.Combine(root, "system.private"),
             $$"""{ "system_name": "{{SystemName}}", "system_type": "{{SystemType}}", "web": { "jwt_security_key": "{{JwtKey}}" } }""",
-            "SECRET_KEY_PLACEHOLDER_32_BYTES!"u8.ToArray());
+            "SECRET_KEY_PLACEHOLDER_32_BYTES!");
         // The user's settings folder is under HOME: a home of the test's own.
         Environment.SetEnvironmentVariable("HOME", System.IO.Path.Combine(root, "home"));
         var settings = System.IO.Path.Combine(root, "home", ".tordezo", "drasazo", SystemName, SystemType, "settings");
         Directory.CreateDirectory(settings);
-        var configKey = new byte[32];
-        Encoding.Default.GetBytes("CONFIG_DB_KEY_PLACEHOLDER").CopyTo(configKey, 0);
-        WriteAes(System.IO.Path.Combine(settings, "configdb"),
+        AesFile.Write(System.IO.Path.Combine(settings, "configdb"),
             $$"""{ "comp_id": "{{CompId}}", "dbms": 1, "dboptions": { "main": { "base": "drasazo", "ip": "localhost", "login": "drasazo", "password": "drasazo", "port": "5432" } } }""",
-            configKey);
+            "CONFIG_DB_KEY_PLACEHOLDER");
         Environment.CurrentDirectory = root;
         return root;
     }
 
-    public static void WriteAes(string path, string json, byte[] key)
-    {
-        var bytes = Encoding.UTF8.GetBytes(json);
-        Array.Resize(ref bytes, (bytes.Length + 15) / 16 * 16);
-        using var aes = Aes.Create();
-        aes.Key = key;
-        File.WriteAllBytes(path, aes.EncryptCbc(bytes, new byte[16], PaddingMode.None));
-    }
 }

@@ -1,3 +1,4 @@
+using TordeTra.TestSupport;
 using System.Security.Cryptography;
 using System.Text;
 using Xunit;
@@ -26,12 +27,12 @@ public static class TestRoot
         Directory.CreateDirectory(Path.Combine(root, "web", "plugins"));
         File.WriteAllText(Path.Combine(root, ".root"), "");
         File.WriteAllText(Path.Combine(root, "system.json"), "{\"web\": {\"internal_port\": \"5092\", \"http_endpoint\": \"http://localhost:5090\"}}");
-        WriteAes(Path.Combine(root, "system.private"), "SECRET_KEY_PLACEHOLDER_32_BYTES!",
-            $"{{\"system_name\": \"webcoretests\", \"system_type\": \"server\", \"web\": {{\"jwt_security_key\": \"{new string('k', 64)}\", \"backends_auth_pw\": \"be-pw\"}}}}");
+        AesFile.Write(Path.Combine(root, "system.private"),
+            $"{{\"system_name\": \"webcoretests\", \"system_type\": \"server\", \"web\": {{\"jwt_security_key\": \"{new string('k', 64)}\", \"backends_auth_pw\": \"be-pw\"}}}}", "SECRET_KEY_PLACEHOLDER_32_BYTES!");
         var settings = Path.Combine(Dir, "home", ".tordezo", "drasazo", "webcoretests", "server", "settings");
         Directory.CreateDirectory(settings);
-        WriteAes(Path.Combine(settings, "configdb"), "CONFIG_DB_KEY_PLACEHOLDER",
-            $"{{\"comp_id\": \"{CompId}\", \"dbms\": 1, \"dboptions\": {{\"drasazo\": {{\"base\": \"drasazo\", \"ip\": \"localhost\", \"login\": \"drasazo\", \"password\": \"drasazo\", \"port\": \"5432\"}}}}}}");
+        AesFile.Write(Path.Combine(settings, "configdb"),
+            $"{{\"comp_id\": \"{CompId}\", \"dbms\": 1, \"dboptions\": {{\"drasazo\": {{\"base\": \"drasazo\", \"ip\": \"localhost\", \"login\": \"drasazo\", \"password\": \"drasazo\", \"port\": \"5432\"}}}}}}", "CONFIG_DB_KEY_PLACEHOLDER");
         foreach (var exe in new[] { "server_db.exe", "core.exe" })
             File.Copy(Path.Combine(Repo, "stubs", "HostProcesses", "host_process.sh"), Path.Combine(root, exe));
         File.Copy(Path.Combine(ReportsManagerDll()), Path.Combine(root, "web", "plugins", "ReportsManager.Shared.dll"));
@@ -47,13 +48,4 @@ public static class TestRoot
     /// <summary>Called before any WebCore type is touched: its module finds the root on load.</summary>
     public static void Enter() { }
 
-    /// <summary>The AES form Helpers.DecryptAESFile reads: CBC, zero IV, no padding (JSON padded with spaces).</summary>
-    private static void WriteAes(string path, string key, string json)
-    {
-        var k = new byte[32];
-        Encoding.UTF8.GetBytes(key).CopyTo(k, 0);
-        using var aes = Aes.Create();
-        aes.Key = k;
-        File.WriteAllBytes(path, aes.EncryptCbc(Encoding.UTF8.GetBytes(json.PadRight((json.Length + 15) / 16 * 16)), new byte[16], PaddingMode.None));
-    }
 }
