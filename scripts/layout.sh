@@ -22,18 +22,19 @@ command -v openssl >/dev/null || { echo "layout: openssl is needed (apt-get inst
 
 # AES-256-CBC, zero IV, no padding: the JSON padded with spaces to a multiple of 16 bytes, the form
 # TordeTra.Tools.Helpers.DecryptAESFile reads. $1: the key as the code writes it (zero-filled to 32).
-write_aes() {
-    local key json=$3
-    key=$(printf '%s' "$1" | od -An -tx1 | tr -d ' \n')
-    while [ ${#key} -lt 64 ]; do key=${key}00; done
-    while [ $(( $(printf '%s' "$json" | wc -c) % 16 )) -ne 0 ]; do json="$json "; done
-    printf '%s' "$json" | openssl enc -aes-256-cbc -K "$key" -iv 00000000000000000000000000000000 -nopad -out "$2"
-}
-read_aes() {
+hex_key() {
     local key
     key=$(printf '%s' "$1" | od -An -tx1 | tr -d ' \n')
     while [ ${#key} -lt 64 ]; do key=${key}00; done
-    openssl enc -d -aes-256-cbc -K "$key" -iv 00000000000000000000000000000000 -nopad -in "$2"
+    printf '%s' "$key"
+}
+write_aes() {
+    local json=$3
+    while [ $(( $(printf '%s' "$json" | wc -c) % 16 )) -ne 0 ]; do json="$json "; done
+    printf '%s' "$json" | openssl enc -aes-256-cbc -K "$(hex_key "$1")" -iv 00000000000000000000000000000000 -nopad -out "$2"
+}
+read_aes() {
+    openssl enc -d -aes-256-cbc -K "$(hex_key "$1")" -iv 00000000000000000000000000000000 -nopad -in "$2"
 }
 PRIVATE_KEY='SECRET_KEY_PLACEHOLDER_32_BYTES!'   # PlatformDrasazoEnvironment._systemPrivateSecret
 CONFIGDB_KEY='CONFIG_DB_KEY_PLACEHOLDER'         # ConfigDBFileMachine
