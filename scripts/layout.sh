@@ -1,6 +1,5 @@
 #!/usr/bin/env bash
-# Builds the programs and lays out the root folder of an installed system (../shared notes:
-# ARCHITECTURE "The root folder"), outside git:
+# Builds the programs and lays out the root folder of an installed system, outside git:
 #   scripts/layout.sh [ROOT]          (ROOT defaults to ./run in the repository, ignored by git)
 # Settings (environment): SYSTEM_NAME (tordetra), SYSTEM_TYPE (server), WEB_INTERNAL_PORT (5002),
 # WEB_HTTP_PORT (5000), LOCALE (rus), DB_HOST (localhost), DB_PORT (5432), DB_NAME, DB_USER,
@@ -40,16 +39,11 @@ PRIVATE_KEY='SECRET_KEY_PLACEHOLDER_32_BYTES!'   # PlatformDrasazoEnvironment._s
 CONFIGDB_KEY='CONFIG_DB_KEY_PLACEHOLDER'         # ConfigDBFileMachine
 
 publish() { # project, output folder
-    echo "layout: dotnet publish $1 -> ${2#"$root"/}"
+    echo "layout: dotnet publish ${1#"$repo"/} -> ${2#"$root"/}"
     # (the trailing slash: the CLI misreads an output path that ends in "dotnet")
     dotnet publish "$1" -c Release -o "$2/" | { grep -E ' error |rror\(s\)' || true; }
     [ "${PIPESTATUS[0]}" -eq 0 ]
 }
-# The one project in a folder, or nothing (the part is skipped, and the script says so).
-project() { find "$repo/$1" -maxdepth 1 -name '*.csproj' 2>/dev/null | head -n1; }
-skip() { echo "layout: skipped $1: $2 has no project yet"; }
-# A part beside the programs (client, plug-ins) that does not build yet is left out, and said so.
-optional() { publish "$@" && return; echo "layout: LEFT OUT ${1#"$repo"/}: it does not build"; return 1; }
 
 # dll/dotnet: WebCore and what it loads, with the app host stand-in.
 publish "$repo/009_WebCore/src/WebCore/WebCore.csproj" "$root/dll/dotnet"
@@ -60,29 +54,18 @@ install -m 755 "$repo/stubs/HostProcesses/host_process.sh" "$root/core.exe"
 
 # web: the server, the client in wwwroot, the plug-ins and the report plug-ins.
 mkdir -p "$root/web/plugins" "$root/web/reports/plugins"
-if [ -f "$repo/013_TordeTra/src/TordeTra.Shell.Server.csproj" ]; then
-    publish "$repo/013_TordeTra/src/TordeTra.Shell.Server.csproj" "$root/web"
-else
-    skip "the server (web/TordeTra.Shell.Server.dll)" 013_TordeTra/src
-fi
-client=$(project 006_TordeTra/src)
-if [ -n "$client" ]; then
-    tmp=$(mktemp -d)
-    if optional "$client" "$tmp"; then
-        mkdir -p "$root/web/wwwroot"
-        cp -r "$tmp/wwwroot/." "$root/web/wwwroot/"
-    fi
-    rm -rf "$tmp"
-elif [ -z "$client" ]; then
-    skip "the client (web/wwwroot)" 006_TordeTra/src
-fi
-for part in 011_TordeTra/src 010_TordeTraPluginsReportsManager/src 008_TordeTra/src; do
-    p=$(project $part)
-    if [ -n "$p" ]; then optional "$p" "$root/web/plugins" || true; else skip "a plug-in part (web/plugins)" $part; fi
+publish "$repo/013_TordeTra/src/TordeTra.Shell.Server.csproj" "$root/web"
+tmp=$(mktemp -d)
+publish "$repo/006_TordeTra/src/TordeTra.Shell.Client.csproj" "$tmp"
+mkdir -p "$root/web/wwwroot"
+cp -r "$tmp/wwwroot/." "$root/web/wwwroot/"
+rm -rf "$tmp"
+for p in 011_TordeTra/src/ReportsManager.Shared.csproj 010_TordeTraPluginsReportsManager/src/ReportsManager.UI.csproj \
+         008_TordeTra/src/ReportsManager.BackEnd.csproj; do
+    publish "$repo/$p" "$root/web/plugins"
 done
-for part in 003_Events/src 004_Connections/src 012_AlarmStatistics/src; do
-    p=$(project $part)
-    if [ -n "$p" ]; then optional "$p" "$root/web/reports/plugins" || true; else skip "a report plug-in (web/reports/plugins)" $part; fi
+for p in 003_Events/src/Events.csproj 004_Connections/src/Connections.csproj 012_AlarmStatistics/src/AlarmStatistics.csproj; do
+    publish "$repo/$p" "$root/web/reports/plugins"
 done
 
 # locale/<locale>/ (the .tr files) and assets/ from the projects' folders; missing art named in the

@@ -15,9 +15,6 @@ public sealed partial class Core : BaseInterfaceImpl, ICore
 
     internal Core(Store store) : base(false) => _store = store;
 
-    /// <summary>A core over its own connection and session, without the configdb file (tests).</summary>
-    public Core(string connectionString, Guid compId) : this(new Store(connectionString, compId)) { }
-
     public CoreObjectMarshal GetObject(string type, Guid id, out Errc ec) =>
         Run(out ec, () => _store.Object(type, id).MakeInterop());
 

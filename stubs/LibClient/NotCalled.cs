@@ -217,6 +217,7 @@ partial class CoreObject
 partial class Params
 {
     public ParamsEnumeratorMarshal CreateEnumerator() => throw new NotImplementedException();
+    public TypesT GetParamType(string name, out Errc ec) { ec = NotImplemented; return default; }
     public TypesT GetParamType(string name) => throw new NotImplementedException();
     public uint GetParamSize(string name, out Errc ec) { ec = NotImplemented; return default; }
     public uint GetParamSize(string name) => throw new NotImplementedException();

@@ -14,7 +14,6 @@ internal sealed partial class Params(Dictionary<string, object> values) : BaseIn
     public ParamsEnumeratorMarshal CreateEnumerator(out Errc ec) =>
         Run(out ec, () => ((IParamsEnumerator)new Enumerator(Values.Keys.ToList())).MakeInterop());
 
-    public TypesT GetParamType(string name, out Errc ec) => Run(out ec, () => ParamValues.TypeOf(ParamValues.Get(Values, name)));
     public int GetInt32(string name, out Errc ec) => Run(out ec, () => ParamValues.As<int>(ParamValues.Get(Values, name)));
     public StringMarshal GetString(string name, out Errc ec) => Run(out ec, () => ParamValues.As<string>(ParamValues.Get(Values, name)).MakeInteropString());
     public Guid GetUuid(string name, out Errc ec) => Run(out ec, () => ParamValues.As<Guid>(ParamValues.Get(Values, name)));

@@ -155,16 +155,6 @@ internal static class ParamValues
         return json.ToJsonString();
     }
 
-    public static TypesT TypeOf(object value) => value switch
-    {
-        int => TypesT.int32_type,
-        long => TypesT.int64_type,
-        double => TypesT.float64_type,
-        Guid => TypesT.uuid_type,
-        DateTime => TypesT.datetime_type,
-        _ => TypesT.string_type,
-    };
-
     public static object Get<TKey>(Dictionary<TKey, object> values, TKey key) =>
         values.TryGetValue(key, out var value) ? value
         : throw Store.Error(typeof(TKey) == typeof(int) ? Errors.msg_param_not_found : Errors.client_param_not_found);

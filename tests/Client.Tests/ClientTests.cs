@@ -17,7 +17,6 @@ using TordeTra.Shared.Models.Auth;
 using TordeTra.Shared.Plugins;
 using TordeTra.Shared.Services;
 using TordeTra.Shared.Tools.RSA;
-using TordeTra.Shell.Client.Pages;
 using TordeTra.Shell.Client.Services;
 using TordeTra.Shell.Client.Shared;
 using Xunit;

@@ -1,4 +1,3 @@
-using Components;
 using ComponentsExample;
 using Drasazo;
 using Xunit;

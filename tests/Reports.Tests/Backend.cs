@@ -1,5 +1,4 @@
 using System.Reflection;
-using Drasazo;
 using Npgsql;
 using TordeTra.Plugins.ReportsManager;
 using TordeTra.Plugins.ReportsManager.BackEnd;

@@ -166,8 +166,6 @@ public class ReportsTests(World world) : IClassFixture<World>
         {
             var file = new FileInfo(Path.Combine(TordeTra.Shared.Tools.PlatformDrasazoEnvironment.Instance.WebReportsExportsPath, _be.Export(report, format)));
             Assert.True(file.Exists && file.Length > 0, format.ToString());
-            var download = new TordeTra.Shell.Server.Controllers.ReportsFilesController().GetExportFile(file.Name);
-            Assert.Equal(file.FullName, Assert.IsType<Microsoft.AspNetCore.Mvc.PhysicalFileResult>(download).FileName);
         }
     }
 

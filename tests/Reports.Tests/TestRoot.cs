@@ -1,6 +1,4 @@
 using TordeTra.TestSupport;
-using System.Security.Cryptography;
-using System.Text;
 using static System.IO.Path;
 
 namespace Reports.Tests;

@@ -1,8 +1,6 @@
 using TordeTra.TestSupport;
 using System.Net;
 using System.Net.Sockets;
-using System.Security.Cryptography;
-using System.Text;
 using TordeTra.Shared.Models;
 using TordeTra.Shared.Plugins;
 using TordeTra.Shared.Plugins.HubClients;

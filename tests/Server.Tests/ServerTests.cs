@@ -1,5 +1,3 @@
-using System.Net.Http.Headers;
-using TordeTra.Shared.Models.SystemInfo;
 using TordeTra.Shared.Plugins.HubClients;
 using TordeTra.Shared.ProxyClients;
 using TordeTra.Shared.Tools;

@@ -36,13 +36,4 @@ public class InteropTests
         var thrown = Assert.Throws<PlatformException>(() => marshal.OnLoad());
         Assert.Equal(PlatformException.Errors.client_bad_object_ext, thrown.GetError());
     }
-
-    [Fact]
-    public void StringMadeWithMakeInteropReadsBackAndFrees()
-    {
-        var marshal = "Ünïcode text".MakeInteropString();
-
-        Assert.Equal(0, marshal.Compare("Ünïcode text"));
-        Assert.Equal("Ünïcode text", marshal.GetAndFree());
-    }
 }

@@ -1,6 +1,4 @@
 using TordeTra.TestSupport;
-using System.Security.Cryptography;
-using System.Text;
 
 namespace TordeTra.Tests;
 

@@ -1,6 +1,4 @@
 using TordeTra.TestSupport;
-using System.Security.Cryptography;
-using System.Text;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]

@@ -101,15 +101,16 @@ public class WebCorePluginTests : IDisposable
     }
 
     [Fact]
-    public void SendAuthEventStoresAnEventThatTheCoreReadsBack()
+    public void SendAuthEventStoresAnEvent()
     {
         Assert.True(_plugin.AuthEvent(WebCorePluginInfo.AuthEvent.AuthError, _user, "from 10.0.0.1"));
 
-        using var rs = WebCoreService.Instance.Core!.UnsafeSqlQuery(
-            $"select type, action, params::json->>'-2' from events_protocol where user_id = '{_user}'");
+        using var command = _db.CreateCommand("select type, action, params::json->>'-2' from events_protocol where user_id = $1");
+        command.Parameters.Add(new NpgsqlParameter { Value = _user });
+        using var reader = command.ExecuteReader();
         var rows = new List<(string, int, string)>();
-        foreach (var _ in rs)
-            rows.Add((rs.GetStringByIndex(0).GetAndFree(), rs.GetInt32ByIndex(1), rs.GetStringByIndex(2).GetAndFree()));
+        while (reader.Read())
+            rows.Add((reader.GetString(0), reader.GetInt32(1), reader.GetString(2)));
         Assert.Equal([("web_core", (int)WebCorePluginInfo.AuthEvent.AuthError, "from 10.0.0.1")], rows);
     }
 

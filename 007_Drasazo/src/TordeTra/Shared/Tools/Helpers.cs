@@ -95,11 +95,8 @@ public static class Helpers
 /// </summary>
 public class ParentProcessSlave
 {
-	public int ParentId { get; }
-
 	public ParentProcessSlave(int parentId)
 	{
-		ParentId = parentId;
 		Task.Run(async () =>
 		{
 			try
