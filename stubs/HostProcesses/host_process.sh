@@ -1,8 +1,9 @@
-#!/usr/bin/env bash
+#!/bin/bash
 # Stand-in for the host's processes server_db.exe and core.exe (the layout script copies it into
-# the root under both names). Only as far as WebCore's WEBCORE_AUTO_LOGIN=true start needs: it
-# holds its lock file in the global locks folder (as GlobalObject.LockFile does) until SIGTERM,
-# so that WebCore sees it running; the core itself is the LibClient stand-in.
+# the root under both names). Only as far as WebCore's start needs: it holds its lock file in the
+# global locks folder (as GlobalObject.LockFile does) until SIGTERM, so that WebCore sees it
+# running, and runs under /bin/bash itself so that its process carries its file's name, by which
+# ProcessWatcher finds it; the core itself is the LibClient stand-in.
 set -eu
 root=$(cd "$(dirname "$0")" && pwd)
 case "$(basename "$0")" in

@@ -16,6 +16,53 @@ public class StartTests
     [Fact]
     public void AutoLoginStartStopsAtTheRefusedLicenceKey()
     {
+        var printed = RunWebCoreUntilItStops(autoLogin: true);
+
+        Assert.Contains("server_db.exe (stand-in): running", printed);
+        Assert.Contains("Checking key...", printed);
+        Assert.Contains("core.exe (stand-in): stopped", printed);
+        Assert.Contains("server_db.exe (stand-in): stopped", printed);
+        Assert.DoesNotContain("Trying to login", printed);
+        Assert.EndsWith("exit graceful", printed.TrimEnd());
+    }
+
+    /// <summary>
+    /// The default start with server_db.exe and core.exe already running: WebCore finds both by
+    /// name, is refused the licence key and stops, leaving them running.
+    /// </summary>
+    [Fact]
+    public void DefaultStartFindsTheRunningSystemStopsAtTheRefusedKeyAndLeavesItRunning()
+    {
+        TestRoot.Enter();
+        var host = new[] { "server_db.exe", "core.exe" }.Select(exe =>
+            Process.Start(new ProcessStartInfo(Path.GetFullPath(exe)) { RedirectStandardOutput = true })!).ToArray();
+        try
+        {
+            foreach (var process in host)
+                Assert.Contains("(stand-in): running", process.StandardOutput.ReadLine());
+
+            var printed = RunWebCoreUntilItStops(autoLogin: false);
+
+            Assert.Contains("Found server_db process", printed);
+            Assert.Contains("Found core process", printed);
+            Assert.Contains("System loaded!", printed);
+            Assert.Contains("Checking key...", printed);
+            Assert.EndsWith("exit graceful", printed.TrimEnd());
+            Assert.All(host, process => Assert.False(process.HasExited));
+        }
+        finally
+        {
+            foreach (var process in host)
+            {
+                TordeTra.Shared.Tools.Helpers.Native.TryToStop(process);
+                process.WaitForExit();
+            }
+        }
+    }
+
+    /// <summary>WebCore.dll started in the test root; what it printed once it has ended by itself.</summary>
+    private static string RunWebCoreUntilItStops(bool autoLogin)
+    {
         TestRoot.Enter();
         var psi = new ProcessStartInfo("dotnet", [Path.Combine(AppContext.BaseDirectory, "WebCore.dll")])
         {
@@ -23,20 +70,14 @@ public class StartTests
             RedirectStandardOutput = true,
             RedirectStandardError = true,
         };
-        psi.Environment["WEBCORE_AUTO_LOGIN"] = "TRUE";
+        if (autoLogin)
+            psi.Environment["WEBCORE_AUTO_LOGIN"] = "TRUE";
         using var process = Process.Start(psi)!;
         var error = process.StandardError.ReadToEndAsync();
         var output = process.StandardOutput.ReadToEndAsync();
         Assert.True(process.WaitForExit(60_000), "WebCore did not stop");
-        var printed = output.Result + error.Result;
-
         Assert.Equal(0, process.ExitCode);
-        Assert.Contains("server_db.exe (stand-in): running", printed);
-        Assert.Contains("Checking key...", printed);
-        Assert.Contains("core.exe (stand-in): stopped", printed);
-        Assert.Contains("server_db.exe (stand-in): stopped", printed);
-        Assert.DoesNotContain("Trying to login", printed);
-        Assert.EndsWith("exit graceful", printed.TrimEnd());
+        return output.Result + error.Result;
     }
 
     /// <summary>
