@@ -67,13 +67,15 @@ if (!app.Environment.IsDevelopment())
 app.UseCustomHttpsRedirection();
 app.UseBlazorFrameworkFiles();
 app.UseStaticFiles();
-// The client reads its texts as locale/<locale>/<file> from the root's locale folder.
-app.UseStaticFiles(new StaticFileOptions
-{
-    FileProvider = new Microsoft.Extensions.FileProviders.PhysicalFileProvider(Directory.CreateDirectory(PlatformDrasazoEnvironment.Instance.LocalePath).FullName),
-    RequestPath = "/locale",
-    ServeUnknownFileTypes = true,
-});
+// The client reads its texts as locale/<locale>/<file>, and its icons and font files as assets/...,
+// from the root's locale and assets folders.
+foreach (var (folder, requestPath) in new[] { (PlatformDrasazoEnvironment.Instance.LocalePath, "/locale"), (PlatformDrasazoEnvironment.Instance.AssetsPath, "/assets") })
+    app.UseStaticFiles(new StaticFileOptions
+    {
+        FileProvider = new Microsoft.Extensions.FileProviders.PhysicalFileProvider(Directory.CreateDirectory(folder).FullName),
+        RequestPath = requestPath,
+        ServeUnknownFileTypes = true,
+    });
 app.UseRouting();
 app.UseAuthentication();
 app.UseAuthorization();

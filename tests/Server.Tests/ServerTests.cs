@@ -123,6 +123,19 @@ public class ServerTests(ServerFixture server)
     }
 
     [Fact]
+    public async Task RootAssets_AReportIconAndTheFontFileAreServed()
+    {
+        var font = await new SystemInfoProxyClient<ServerTests>(server.Client(), null).GetFontInfo();
+        foreach (var path in new[] { new Events.EventsPluginInfo().GetIcon(), "assets/fonts/" + font.FileName })
+        {
+            var file = Path.Combine(server.Root, path);
+            Directory.CreateDirectory(Path.GetDirectoryName(file)!);
+            File.WriteAllBytes(file, [4, 5, 6]);
+            Assert.Equal([4, 5, 6], await server.Client().GetByteArrayAsync(path));
+        }
+    }
+
+    [Fact]
     public async Task ReportsFiles_ExportDownload()
     {
         var folder = PlatformDrasazoEnvironment.Instance.WebReportsExportsPath;

@@ -80,7 +80,7 @@ window.setSelectedFont = function (family, fileName, format, sizePt) {
     if (!family) return;
     let css = '';
     if (fileName) {
-        const src = fileName.includes('/') ? fileName : 'fonts/' + fileName;
+        const src = fileName.includes('/') ? fileName : 'assets/fonts/' + fileName;
         css += `@font-face { font-family: '${family}'; src: url('${src}')${format ? ` format('${format}')` : ''}; }\n`;
     }
     css += `body, .mud-typography { font-family: '${family}', sans-serif; }\n`;
