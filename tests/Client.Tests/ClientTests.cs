@@ -200,6 +200,28 @@ public partial class ClientTests : BunitContext, IAsyncLifetime
 	}
 
 	[Fact]
+	public void Avatar_popup_shows_the_signed_in_users_role()
+	{
+		_session.Items["accessToken"] = Jwt(Guid.NewGuid().ToString(), UserRole.Operator);
+		_server.Answer("Auth/userName", "Ivanov");
+
+		var cut = Render(b =>
+		{
+			b.OpenComponent<MudPopoverProvider>(0); b.CloseComponent();
+			b.OpenComponent<CascadingAuthenticationState>(1);
+			b.AddAttribute(2, "ChildContent", (RenderFragment)(c =>
+			{
+				c.OpenComponent<MudDialogProvider>(3); c.CloseComponent();
+				c.OpenComponent<UserAvatar>(4); c.CloseComponent();
+			}));
+			b.CloseComponent();
+		});
+		cut.WaitForElement(".mud-avatar-filled-secondary").Click();
+
+		cut.WaitForAssertion(() => Assert.Equal("Operator", cut.Find(".mud-dialog .grey-text").TextContent));
+	}
+
+	[Fact]
 	public void Lost_hub_shows_the_disconnect_overlay()
 	{
 		_server.Answer("SystemInfo/getAfkDelay", "0");

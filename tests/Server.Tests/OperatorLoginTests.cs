@@ -4,6 +4,7 @@ using Drasazo;
 using Npgsql;
 using TordeTra.Shared.Models.Auth;
 using TordeTra.Shared.ProxyClients;
+using TordeTra.Shared.Plugins;
 using TordeTra.Shared.Tools;
 using Xunit;
 using LoginResult = TordeTra.Shared.Plugins.WebCorePluginInfo.LoginResult;
@@ -28,7 +29,7 @@ public class OperatorLoginTests
     }
 
     [Fact]
-    public async Task OperatorLogin_ThroughWebCore_BannedAfterRepeatedFailures()
+    public async Task OperatorLogin_ThroughWebCore_LogoutEvent_BannedAfterRepeatedFailures()
     {
         // configdb of the root's system, in a HOME of the test root.
         Environment.SetEnvironmentVariable("HOME", Path.Combine(server.Root, "home"));
@@ -51,7 +52,18 @@ public class OperatorLoginTests
             var auth = new AuthProxyClient(server.Client());
             LoginArcData Login(string password) => new() { UserId = user, Fullname = "Petrov Ivan P", Password = password };
 
-            Assert.NotNull((await auth.LoginArc(Login("secret"))).Content);
+            var token = (await auth.LoginArc(Login("secret"))).Content;
+            Assert.NotNull(token);
+            // The operator's logout writes its event; the administrator's, with no core user, none.
+            (await server.Client(token).GetAsync("Auth/sendLogoutEvent")).EnsureSuccessStatusCode();
+            (await server.Client(await server.AdminToken()).GetAsync("Auth/sendLogoutEvent")).EnsureSuccessStatusCode();
+            await using (var logouts = db.CreateCommand("select count(*) from events_protocol where type = 'web_core' and action = $1 and user_id = $2"))
+            {
+                logouts.Parameters.Add(new NpgsqlParameter { Value = (int)WebCorePluginInfo.AuthEvent.Logout });
+                logouts.Parameters.Add(new NpgsqlParameter { Value = user });
+                Assert.Equal(1L, await logouts.ExecuteScalarAsync());
+            }
+
             for (var i = 0; i < 4; i++)
                 Assert.Equal(LoginResult.WrongPassword, (await auth.LoginArc(Login("wrong"))).Result);
             var banned = await auth.LoginArc(Login("wrong"));

@@ -95,6 +95,7 @@ namespace TordeTra.Shell.Client.Shared
 			}
 
 			_name = await _authClient.GetUserName(user.IsArc);
+			_role = user.Role.ToString();
 		}
 
 		private async Task OpenClientDialog()

@@ -188,9 +188,9 @@ namespace TordeTra.Shell.Server.Controllers
 
             var userId = userIdClaim.First().Value;
 
-            Guid GUID = Guid.Parse(userId);
-
-            await _core.SendAuthEvent(AuthEvent.Logout, GUID);
+            // The shell's administrator has a numeric id and no core user, so no event is sent.
+            if (Guid.TryParse(userId, out Guid GUID))
+                await _core.SendAuthEvent(AuthEvent.Logout, GUID);
 
             return Ok();
         }
