@@ -14,7 +14,7 @@ namespace Reports.Tests;
 /// The back end as Program makes it (without -rpcUri: no hub), its core obtained by TryGetCore as when
 /// WebCore reports the system started; its handlers called as the hub calls them.
 /// </summary>
-public class Backend() : ReportsManagerPlugin(new ReportsManagerPI(), [])
+public class Backend(params string[] args) : ReportsManagerPlugin(new ReportsManagerPI(), args)
 {
     public static readonly Guid User = Guid.NewGuid(), Other = Guid.NewGuid();
     public BEHubContext Context { get; set; } = new("conn-1", User.ToString());
@@ -27,6 +27,7 @@ public class Backend() : ReportsManagerPlugin(new ReportsManagerPI(), [])
 
     public Guid Init(Guid plugin, int hash = 0) => InitPlugin(Context, plugin, hash);
     public string Data(Guid instance, int type) => GetData(Context, instance, type);
+    public string DataWithArgs(Guid instance, int type, string args) => GetDataWithArgs(Context, instance, type, args);
     public string Presets(Guid instance, byte type) => GetPresets(Context, instance, type);
     public void Preset(Guid instance, string data, byte type) => SetPreset(Context, instance, data, type);
     public ReportTableData Reports(ReportTableState state) => GetReports(Context, state);

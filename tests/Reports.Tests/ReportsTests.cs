@@ -7,7 +7,7 @@ using static Reports.Tests.World;
 namespace Reports.Tests;
 
 /// <summary>The ReportsManager back end's jobs over the rows of World (needs the stand-in's database).</summary>
-public class ReportsTests(World world) : IClassFixture<World>
+public partial class ReportsTests(World world) : IClassFixture<World>
 {
     private static readonly Guid Events = Guid.Parse("787C2CBD-3FBF-4F9E-A2B7-0D4101DBC056"), Connections = Guid.Parse("BA53B35F-F851-4543-B4B5-604336168A27"),
         Alarm = Guid.Parse("AA8E09EE-EE33-4D9C-A85E-1A6AEB0721AF"), AlarmShift = Guid.Parse("7CF02760-3BF6-40DD-A569-38FDF6107D5A");

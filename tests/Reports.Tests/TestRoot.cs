@@ -10,6 +10,7 @@ namespace Reports.Tests;
 public static class TestRoot
 {
     public static readonly Guid CompId = Guid.NewGuid();
+    public static readonly string JwtKey = new('k', 64);
     private static readonly Lazy<string> _root = new(Create);
 
     public static string Dir => _root.Value;
@@ -22,9 +23,9 @@ public static class TestRoot
     {
         var root = Directory.CreateTempSubdirectory("tordetra-reports-").FullName;
         File.WriteAllText(Combine(root, ".root"), "");
-        File.WriteAllText(Combine(root, "system.json"), """{ "web": { "internal_port": "5703" }, "locale": "rus" }""");
+        File.WriteAllText(Combine(root, "system.json"), """{ "web": { "internal_port": "5703", "http_endpoint": "http://localhost:5704" }, "locale": "rus" }""");
         AesFile.Write(Combine(root, "system.private"),
-            $$"""{ "system_name": "tests", "system_type": "r{{Environment.ProcessId}}", "web": { "jwt_security_key": "a-test-jwt-key-of-thirty-two-bytes-at-least" } }""", "SECRET_KEY_PLACEHOLDER_32_BYTES!");
+            $$"""{ "system_name": "tests", "system_type": "r{{Environment.ProcessId}}", "web": { "jwt_security_key": "{{JwtKey}}" } }""", "SECRET_KEY_PLACEHOLDER_32_BYTES!");
         var settings = Directory.CreateDirectory(Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile),
             ".tordezo", "drasazo", "tests", "r" + Environment.ProcessId, "settings")).FullName;
         AesFile.Write(Combine(settings, "configdb"),

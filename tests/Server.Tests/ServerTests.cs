@@ -136,7 +136,7 @@ public class ServerTests(ServerFixture server)
     }
 
     [Fact]
-    public async Task ReportsFiles_ExportDownload()
+    public async Task ReportsFiles_ExportDownload_PreviewAsPdf()
     {
         var folder = PlatformDrasazoEnvironment.Instance.WebReportsExportsPath;
         Directory.CreateDirectory(folder);
@@ -144,5 +144,9 @@ public class ServerTests(ServerFixture server)
 
         using var reader = new StreamReader(await new ReportsFilesProxyClient(server.Client()).GetExportFile("r.csv"));
         Assert.Equal("a;b", await reader.ReadToEndAsync());
+        // The preview goes to the editor's <embed> with the type of its extension.
+        Directory.CreateDirectory(PlatformDrasazoEnvironment.Instance.WebReportsPreviewPath);
+        File.WriteAllText(Path.Combine(PlatformDrasazoEnvironment.Instance.WebReportsPreviewPath, "1.pdf"), "%PDF");
+        Assert.Equal("application/pdf", (await server.Client().GetAsync("ReportsFiles/getPreviewFile/1.pdf")).Content.Headers.ContentType?.MediaType);
     }
 }

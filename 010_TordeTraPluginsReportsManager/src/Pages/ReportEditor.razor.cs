@@ -192,10 +192,10 @@ public class ReportEditor : ComponentBase
 
 		var jParams = GetJParams();
 		var x = await Data.SendReportRequest(InstanceGuid, jParams);
-		// Only a still-running report opens the wait dialog. A finished or failed report, and a
-		// null reply, go straight to SetReport; SetReport(null) clears ReportRequested so Generate
-		// is enabled again.
-		if (x != null && x.ReportDone == false)
+		// A finished report with these parameters opens the dialog. A new or still-running report
+		// (ReportDone false, which SetReport waits for), a failed one and a null reply go straight to
+		// SetReport; SetReport(null) clears ReportRequested so Generate is enabled again.
+		if (x != null && x.ReportDone == true)
 		{
 			var dialog = await DialogService.ShowAsync<GenerateDialog>(TR["Generate"]);
 			var result = await dialog.Result;
@@ -205,8 +205,9 @@ public class ReportEditor : ComponentBase
 			// closed without a result, keeps the existing one.
 			if (result?.Canceled == false)
 				x = await Data.SendReportRequest(InstanceGuid, jParams, false);
-		} else
-			await SetReport(x);
+		}
+		// The reply sets ReportHashCode, by which the OnReportDone handler takes the finished report.
+		await SetReport(x);
 	}
 	
 	private async Task OnPrint_Click()

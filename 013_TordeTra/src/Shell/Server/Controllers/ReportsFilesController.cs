@@ -1,5 +1,6 @@
 using TordeTra.Shared.Tools;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.StaticFiles;
 
 namespace TordeTra.Shell.Server.Controllers
 {
@@ -11,6 +12,8 @@ namespace TordeTra.Shell.Server.Controllers
     [ApiController]
     public class ReportsFilesController : ControllerBase
     {
+        private static readonly FileExtensionContentTypeProvider ContentTypes = new();
+
         [HttpGet]
         [Route("getExportFile/{file}")]
         public ActionResult GetExportFile(string file) => GetFile(PlatformDrasazoEnvironment.Instance.WebReportsExportsPath, file);
@@ -28,7 +31,8 @@ namespace TordeTra.Shell.Server.Controllers
             var path = Path.Combine(folder, Path.GetFileName(file));
             if (!System.IO.File.Exists(path))
                 return NotFound();
-            return PhysicalFile(path, "application/octet-stream");
+            // The type of the extension, so that the browser shows a preview (.pdf) in place.
+            return PhysicalFile(path, ContentTypes.TryGetContentType(path, out var type) ? type : "application/octet-stream");
         }
     }
 }

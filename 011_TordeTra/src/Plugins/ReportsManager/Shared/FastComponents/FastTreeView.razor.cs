@@ -469,6 +469,10 @@ namespace TordeTra.Plugins.ReportsManager.Shared.FastComponents
 				await GetAndAddChilds(element);
 				_childrenRequests.Remove(element.GetId());
 			}
+			// Children that arrived with the tree get their parent link here, as fetched ones get it
+			// in GetAndAddChilds, so that their paths start at the root.
+			foreach (T child in element.Children)
+				child.Parent = element;
 		}
 
 		public void InvertCheckedItems()

@@ -23,6 +23,7 @@ public partial class RangeDateTime : IValidatableComponent
 			{
 				BeginDateTime = value;
 				BeginDateTimeChanged.InvokeAsync(value);
+				if (_hasValidationError) Validate();
 			}
 		}
 	}
@@ -40,6 +41,7 @@ public partial class RangeDateTime : IValidatableComponent
 			{
 				EndDateTime = value;
 				EndDateTimeChanged.InvokeAsync(value);
+				if (_hasValidationError) Validate();
 			}
 		}
 	}
@@ -113,15 +115,18 @@ public partial class RangeDateTime : IValidatableComponent
 	}
 	public string? Validate()
 	{
-		// Equal bounds count as an error; if either bound is missing the range passes.
+		// Equal bounds count as an error; if either bound is missing the range passes. The message
+		// shows, or goes, at once; while it shows, each date edit checks again.
 		if (BeginDateTime.HasValue && EndDateTime.HasValue && BeginDateTime >= EndDateTime)
 		{
 			_hasValidationError = true;
+			InvokeAsync(StateHasChanged);
 			return TR["Begin date is later than end date"];
 		}
 		else
 		{
 			_hasValidationError = false;
+			InvokeAsync(StateHasChanged);
 			return null;
 		}
 	}
