@@ -1,6 +1,7 @@
 using TordeTra.Shared.Models;
 using TordeTra.Shared.Tools;
 using TordeTra.Tools;
+using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Versioning;
 using System.Text.Json;
 
@@ -22,6 +23,8 @@ public class BELocalesService : ICacheLocalesService
     
     Dictionary<string, ILocalesService> _parsedFilesDict = [];
 
+    readonly object _dictLock = new();
+
     public BELocalesService(string[] filePaths)
     {
 
@@ -33,7 +36,14 @@ public class BELocalesService : ICacheLocalesService
     {
         foreach (var filePath in filePaths)
         {
-            await AddLocalizationFile(filePath);
+            try
+            {
+                await AddLocalizationFile(filePath);
+            }
+            catch
+            {
+                // A file that fails to load is skipped so the remaining files still load.
+            }
         }
 
         LoadedComplete?.Invoke();
@@ -101,12 +111,12 @@ public class BELocalesService : ICacheLocalesService
         try
         {
 
-            if (!_parsedFilesDict.ContainsKey(filePath))
+            if (!TryGetCached(filePath, out _))
             {
-                AddLocalizationFile(filePath);
+                Task.Run(() => AddLocalizationFile(filePath)).GetAwaiter().GetResult();
             }
 
-            return !_parsedFilesDict.TryGetValue(filePath, out var @result) ? new LocalesService() : @result;
+            return !TryGetCached(filePath, out var @result) ? new LocalesService() : @result;
         }
         catch
         {
@@ -122,12 +132,12 @@ public class BELocalesService : ICacheLocalesService
     {
         try
         {
-            if (!_parsedFilesDict.ContainsKey(filePath))
+            if (!TryGetCached(filePath, out _))
             {
                 await AddLocalizationFile(filePath);
             }
 
-            return !_parsedFilesDict.TryGetValue(filePath, out var @result) ? new LocalesService() : @result;
+            return !TryGetCached(filePath, out var @result) ? new LocalesService() : @result;
         }
         catch
         {
@@ -143,7 +153,14 @@ public class BELocalesService : ICacheLocalesService
         if (result != null)
         {
             await Parse(locale, result);
-            this._parsedFilesDict.Add(filePath, locale);
+            lock (_dictLock)
+                this._parsedFilesDict.TryAdd(filePath, locale);
         }
+    }
+
+    private bool TryGetCached(string filePath, [MaybeNullWhen(false)] out ILocalesService locale)
+    {
+        lock (_dictLock)
+            return _parsedFilesDict.TryGetValue(filePath, out locale);
     }
 }
