@@ -11,7 +11,7 @@ public class Fingerprint
         if ((sessionId = await sessionStorage.GetItemAsStringAsync("sessionId")) is null)
         {
             sessionId = Guid.NewGuid().ToString();
-            await sessionStorage.SetItemAsync("sessionId", sessionId);
+            await sessionStorage.SetItemAsStringAsync("sessionId", sessionId);
         }
 
         return sessionId;
