@@ -72,6 +72,7 @@ public class CustomAuthStateProvider : AuthenticationStateProvider
     {
         // Pads to a multiple of four: a 6-character segment gets "==" and a 7-character one gets
         // "=". Lengths of 4n and 4n+1 are left as they are.
+        base64 = base64.Replace('-', '+').Replace('_', '/');
         switch (base64.Length % 4)
         {
             case 2: base64 += "=="; break;
