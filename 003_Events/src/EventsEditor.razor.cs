@@ -65,7 +65,7 @@ public partial class EventsEditor : BaseFEPlugin
 				var findPreset = presetList.Find(x => x.Id == preset.Id);
 				if (findPreset != null)
 				{
-					if (findPreset.Name == "")
+					if (preset.Name == "")
 					{
 						presetList.Remove(findPreset);
 						return;
