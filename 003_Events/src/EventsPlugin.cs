@@ -1,4 +1,5 @@
 using System.Runtime.Versioning;
+using System.Globalization;
 using System.Text.Json;
 using System.Xml.Serialization;
 using FastReport;
@@ -328,8 +329,8 @@ public class EventsPlugin : BaseBEPlugin
         string actions = scrParams.actions;
         string nonObjectActions = scrParams.nonObjectActions;
         string nonObjectTypes = scrParams.nonObjectTypes;
-        double dateBegin = scrParams.dateBegin;
-        double dateEnd = scrParams.dateEnd;
+        string dateBegin = scrParams.dateBegin.ToString(CultureInfo.InvariantCulture);
+        string dateEnd = scrParams.dateEnd.ToString(CultureInfo.InvariantCulture);
         string recordSetLimit = scrParams.recordSetLimit;
         string demoEventsQuery = scrParams.demoEventsQuery;
         string objects = scrParams.objects;
@@ -484,8 +485,8 @@ select ev.dtime AT TIME ZONE 'UTC' as dtime,
         string actions = scrParams.actions;
         string nonObjectActions = scrParams.nonObjectActions;
         string nonObjectTypes = scrParams.nonObjectTypes;
-        double dateBegin = scrParams.dateBegin;
-        double dateEnd = scrParams.dateEnd;
+        string dateBegin = scrParams.dateBegin.ToString(CultureInfo.InvariantCulture);
+        string dateEnd = scrParams.dateEnd.ToString(CultureInfo.InvariantCulture);
         string recordSetLimit = scrParams.recordSetLimit;
         string demoEventsQuery = scrParams.demoEventsQuery;
         string objects = scrParams.objects;
