@@ -61,7 +61,7 @@ public class ConnectionsEditor : BaseFEPlugin
 				var existedPreset = presets.Find(x => x.Id == preset.Id);
 				if (existedPreset is not null)
 				{
-					if (existedPreset.Name == "")
+					if (preset.Name == "")
 					{
 						presets.Remove(existedPreset);
 						return;
@@ -254,7 +254,7 @@ public class ConnectionsEditor : BaseFEPlugin
 			var existedPreset = presets.Find(x => x.Id == preset.Id);
 			if (existedPreset is not null)
 			{
-				if (existedPreset.Name == "")
+				if (preset.Name == "")
 				{
 					presets.Remove(existedPreset);
 					return;
