@@ -191,13 +191,13 @@ namespace Connections
             // Default keeps the IN list non-empty, so the query is still valid SQL when no objects
             // were passed.
             var in_objs = $"('{Guid.Empty}')";
-            if (pm.Objects.Values.Count > 0)
+            if (pm.Objects.Values.Any(x => x.Checked))
             {
                 // Only checked entries are written into the list.
                 in_objs = "(" + string.Join(',', pm.Objects.Values.Where(x => x.Checked).Select(x => $"'{x.Id}'")) + ")";
             }
 
-            string prototype=string.Empty;
+            string prototype="(NULL)";
 
             if (UserId != Guid.Empty)
             {
@@ -367,7 +367,7 @@ order by id_device,sort_priority, number::int  {limit}	";
             {
                 foreach (var item in pm.Objects.Values)
                 {
-                    hash = hash * 7 + item.GetHashCode();
+                    hash = ((hash * 7 + item.Id.GetHashCode()) * 7 + item.Checked.GetHashCode()) * 7 + item.Mode.GetHashCode();
                 }
                 foreach (var it in pm.ItemTypes)
                 {
@@ -462,7 +462,7 @@ order by id_device,sort_priority, number::int  {limit}	";
                         obj.Checked = id.Checked;
                         if (id.Mode != CheckSelectMode.None)
                         {
-                            checkObjChilds(obj, pm.Objects.Include);
+                            checkObjChilds(obj, id.Checked);
                         }
                     }
                     checkObjs(obj.Children, pm);
