@@ -50,7 +50,7 @@ public class TreeViewDevicesFiller(CoreMarshal core, Guid userId) : BaseTreeView
 			try
 			{
 				// If the parent cannot be read, the object stays hashed without a parent.
-				var parentMarshal = childMarshal.GetParent();
+				using var parentMarshal = childMarshal.GetParent();
 				if (!hashedCoreObjects.TryGetValue(parentMarshal.GetId(), out var parent))
 					parent = MarshalToCoreObject(parentMarshal);
 					
