@@ -119,11 +119,11 @@ namespace Components
         void IEnumerator.Reset()
         { First(out Errc ec); }
         /// <summary>
-        /// MoveNext steps only after Current has been read. The first call after creation or First
+        /// MoveNext steps on every call but the first after creation or First, which
         /// only checks Eof, so the native enumerator is expected to already sit on the first item.
         /// Example with items A and B: MoveNext gives true, Current gives A, MoveNext calls Next
         /// and gives true, Current gives B, MoveNext calls Next and gives false. Calling MoveNext
-        /// repeatedly without reading Current does not move. The error codes are not inspected, so
+        /// repeatedly without reading Current still moves. The error codes are not inspected, so
         /// the result comes from Eof alone.
         /// </summary>
         bool IEnumerator.MoveNext()
@@ -131,6 +131,7 @@ namespace Components
             Errc ec;
             if (_currentCalled)
                 Next(out ec);
+            _currentCalled = true;
             return !Eof(out ec);
         }
 
