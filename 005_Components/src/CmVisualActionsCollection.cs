@@ -164,17 +164,18 @@ namespace Components
     }
 
     /// <summary>
-    /// The first MoveNext only checks Eof at the current position. Once Current has been read, each
+    /// The first MoveNext only checks Eof at the current position. After that first call, each
     /// MoveNext calls Next first. With two items: MoveNext true, Current gives item 0, MoveNext
     /// (Next) true, Current gives item 1, MoveNext (Next) false.
     /// </summary>
     bool IEnumerator.MoveNext()
     {
-      // Nothing clears the flag after Next. So once Current has been read, every later MoveNext
-      // advances, even if Current is not read again.
+      // Nothing clears the flag after Next, and MoveNext sets it itself. So every later MoveNext
+      // advances, even if Current is never read.
       if (_currentCalled)
         Next(out _);
 
+      _currentCalled = true;
       return !Eof(out Errc ec);
     }
   }
