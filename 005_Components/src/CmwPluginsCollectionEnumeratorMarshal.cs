@@ -61,9 +61,9 @@ namespace Components
 
         /// <summary>
         /// This relies on the native enumerator already standing on the first item after creation
-        /// or First, so the first MoveNext only checks Eof. It calls Next only once Current has
-        /// been read since the last First. Without a read of Current, repeated MoveNext calls stay
-        /// on the first item. Example with plugins A and B: MoveNext returns true, Current gives A.
+        /// or First, so the first MoveNext only checks Eof. It calls Next on every later MoveNext
+        /// since the last First, or once Current has been read, so repeated MoveNext calls step
+        /// through the items. Example with plugins A and B: MoveNext returns true, Current gives A.
         /// MoveNext calls Next and returns true, Current gives B. MoveNext calls Next, hits Eof and
         /// returns false.
         /// </summary>
@@ -75,6 +75,7 @@ namespace Components
             {
                 Next(out ec);
             }
+            _currentCalled = true;
             return !Eof(out ec);
         }
     }
@@ -96,8 +97,8 @@ namespace Components
         }
 
         /// <summary>
-        /// Current sets this flag and only First clears it. Next leaves it set, so after the first
-        /// read every MoveNext advances.
+        /// Current and MoveNext set this flag and only First clears it. Next leaves it set, so after
+        /// the first MoveNext or read every MoveNext advances.
         /// </summary>
         public bool _currentCalled  { get; set; }
 
