@@ -51,7 +51,7 @@ public interface IImportAdditionalParamsCollectionEnumerator
     ImportParamsCollectionMarshal Current(out Errc ec);
 
     /// <summary>
-    /// Set when Current is read and cleared by First. MoveNext advances the native cursor only when
+    /// Set when Current is read or MoveNext runs, and cleared by First. MoveNext advances the native cursor only when
     /// this is true, so the first MoveNext after First returns the first element instead of
     /// skipping it.
     /// </summary>
@@ -101,10 +101,11 @@ public interface IImportAdditionalParamsCollectionEnumerator
     {
         Errc ec;
 		// Example: after First, MoveNext only checks Eof and yields element 0. Once Current has
-		// been read, the next MoveNext calls Next and yields element 1. Two MoveNext calls with no
-		// Current read in between do not advance. Errors from Next and Eof are dropped.
+		// been read, the next MoveNext calls Next and yields element 1. A second MoveNext also
+		// advances when Current was not read. Errors from Next and Eof are dropped.
 		if (_currentCalled == true)
         	Next(out ec);
+        _currentCalled = true;
         return !Eof(out ec);
     }
 }
