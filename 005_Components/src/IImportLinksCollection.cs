@@ -56,8 +56,8 @@ namespace Components
             return attr != null ? Guid.Parse(attr.Value) : Guid.Empty;
         }
         /// <summary>
-        /// Both Current properties go through Current(out ec), which sets _currentCalled. Reading
-        /// Current is what lets the next MoveNext advance.
+        /// Both Current properties go through Current(out ec), which sets _currentCalled. Once it is
+        /// set, by MoveNext or by a Current read, the next MoveNext advances.
         /// </summary>
         ImportLinkMarshal IEnumerator<ImportLinkMarshal>.Current
         {
@@ -89,17 +89,17 @@ namespace Components
 
         /// <summary>
         /// The first MoveNext skips Next and only checks Eof, so the cursor is taken to already sit
-        /// on the first link. Next runs only after Current has been read. With two links: MoveNext
-        /// is true and Current gives link 1. MoveNext calls Next, is true, and gives link 2.
-        /// MoveNext calls Next, Eof holds, and it returns false. With no links, the first MoveNext
-        /// returns false if Eof reports true. Repeated MoveNext calls before any Current read do
-        /// not advance.
+        /// on the first link. Every later MoveNext calls Next, whether or not Current was read. With
+        /// two links: MoveNext is true and Current gives link 1. MoveNext calls Next, is true, and
+        /// gives link 2. MoveNext calls Next, Eof holds, and it returns false. With no links, the
+        /// first MoveNext returns false if Eof reports true.
         /// </summary>
         bool System.Collections.IEnumerator.MoveNext()
         {
             Errc ec;
                 if (_currentCalled)
                     Next(out ec);
+                _currentCalled = true;
                 return !Eof(out ec);
         }
     }
@@ -147,8 +147,8 @@ namespace Components
         private Interop.ImportLinksCollectionEnumeratorMethodsTable.EofDelegate _eofDelegate;
         private Interop.ImportLinksCollectionEnumeratorMethodsTable.CurrentDelegate _currentDelegate;
         /// <summary>
-        /// Set by Current and cleared only by First. Next leaves it set, so after the first read
-        /// every MoveNext advances.
+        /// Set by MoveNext and Current and cleared only by First. Next leaves it set, so after the
+        /// first MoveNext every later MoveNext advances.
         /// </summary>
         public bool _currentCalled { get; set; }
 
