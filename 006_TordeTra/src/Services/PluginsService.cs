@@ -94,7 +94,15 @@ namespace TordeTra.Services
         {
             // Plugins missing from the server list drop out of _plugins, but their assemblies stay
             // in the default load context, which cannot unload.
-            _plugins = await LoadPlugins();
+            try
+            {
+                _plugins = await LoadPlugins();
+            }
+            catch (HttpRequestException e)
+            {
+                _logger?.LogError($"Exception occured when tried to get plugins: {e}");
+                return;
+            }
 
             OnPluginsListUpdated?.Invoke();
         }
