@@ -38,8 +38,9 @@ public class DIServicesPreloader
 					var pluginDiFileStream = await DIProxy.GetAssemblyByFullName(assemblyName);
 					if (pluginDiFileStream == null)
 					{
-						// A missing stream ends preloading, so later assemblies are not loaded.
-						return;
+						// A missing stream skips this assembly, and the next one is tried.
+						Console.WriteLine($"Failed to fetch assembly {assemblyName}");
+						continue;
 					}
 					
 					// Загружаем и разрешаем зависимости с бекенда 
