@@ -39,15 +39,15 @@ public interface IUuidCollectionEnumerator : IEnumerator<Guid>, IBase
     void IEnumerator.Reset() { First(out _); }
 
     /// <summary>
-    /// The enumerator advances only after Current has been read. The first MoveNext therefore stays
-    /// on the first element. Calling MoveNext twice without reading Current checks Eof twice at the
-    /// same position.
+    /// The first MoveNext stays on the first element. Each later MoveNext advances, whether or not
+    /// Current has been read.
     /// </summary>
     bool IEnumerator.MoveNext() 
     { 
         if (_currentCalled)
             Next(out _);
 
+        _currentCalled = true;
         return !Eof(out _);
     }
 }
