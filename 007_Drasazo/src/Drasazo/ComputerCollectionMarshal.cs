@@ -67,7 +67,7 @@ namespace Drasazo
         }
 
         /// <summary>
-        /// Advances only if Current has been read since the last First. A fresh enumerator starts
+        /// Advances unless this is the first MoveNext or Current since the last First. A fresh enumerator starts
         /// on its first element, so skipping Next on the first MoveNext stops that element from
         /// being lost. With three items, the sequence MoveNext, Current, MoveNext, Current yields
         /// items 1 then 2.
@@ -76,6 +76,7 @@ namespace Drasazo
         {
             if(_currentCalled)
                 Next(out Errc _);
+            _currentCalled = true;
 
             // Errors from Next and Eof are discarded. Only the Eof result decides the return
             // value.
