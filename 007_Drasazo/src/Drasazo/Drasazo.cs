@@ -48,9 +48,9 @@ namespace Drasazo
         {
             // An Arg wrapper is unwrapped to the pointer of the object it holds. Any other
             // argument must itself be a CoreMarshal, or the cast throws InvalidCastException.
-            if (ManagedObj is Arg<CoreMarshal> arg)
+            if (ManagedObj.GetType().IsGenericType && ManagedObj.GetType().GetGenericTypeDefinition() == typeof(Arg<>))
             {
-                return arg.marshalObject.InteropPtr;
+                return (IntPtr)((dynamic)ManagedObj).marshalObject.InteropPtr;
             }
             else 
             {
@@ -125,7 +125,7 @@ namespace Drasazo
         StatesMarshal GetStates(out Errc ec);
 
         [PreserveSig]
-        ObjectCollectionMarshal GetAllChildObjects(string type, out Errc ec);
+        ObjectCollectionMarshal GetAllChildObjects([MarshalAs(UnmanagedType.LPStr)] string type, out Errc ec);
 
         [PreserveSig]
         CoreObjectMarshal CreateChildObjectWParams([MarshalAs(UnmanagedType.LPStr)] string type, [MarshalAs(UnmanagedType.LPStr)] string name, [MarshalUsing(typeof(CoreMarshaler))] Arg<ParamsMarshal> objParams, out Errc ec);
