@@ -347,7 +347,7 @@ namespace Drasazo
 	    /// <summary>
 	    /// Default interface methods cannot hold state, so the flag that MoveNext depends on must
 	    /// live in the implementing class. It is public for that reason and should only be changed
-	    /// by First and Current.
+	    /// by First, Current and MoveNext.
 	    /// </summary>
 	    bool _currentCalled { get; set; }
 
@@ -390,12 +390,12 @@ namespace Drasazo
 		}
 
 		/// <summary>
-		/// Advances only if Current was read since the last First. A new or reset enumerator is
-		/// taken to already sit on its first item, so the first MoveNext just checks Eof. With
-		/// three items: MoveNext gives true without moving, Current gives item 1, MoveNext steps to
-		/// item 2, and so on. After item 3 is read, MoveNext steps past it, Eof turns true and
-		/// MoveNext returns false. Calling MoveNext twice without reading Current does not move
-		/// twice.
+		/// Advances unless this is the first MoveNext since the last First. A new or reset
+		/// enumerator is taken to already sit on its first item, so the first MoveNext just checks
+		/// Eof. With three items: MoveNext gives true without moving, Current gives item 1, MoveNext
+		/// steps to item 2, and so on. After item 3 is read, MoveNext steps past it, Eof turns true
+		/// and MoveNext returns false. Each later MoveNext steps once, whether or not Current was
+		/// read.
 		/// </summary>
 		bool IEnumerator.MoveNext()
 		{
@@ -404,6 +404,7 @@ namespace Drasazo
 			if (_currentCalled)
 				Next(out _);
 
+			_currentCalled = true;
 			return !Eof(out _);
 		}
 
@@ -889,14 +890,16 @@ namespace Drasazo
 		}
 
 		/// <summary>
-		/// Same rule as the incident enumerator: Next runs only after Current has been read, so the
-		/// first MoveNext on a new or reset enumerator does not skip the first category.
+		/// Same rule as the incident enumerator: Next runs on every MoveNext except the first after
+		/// a First, so the first MoveNext on a new or reset enumerator does not skip the first
+		/// category.
 		/// </summary>
 		bool IEnumerator.MoveNext()
 		{
 			if (_currentCalled)
 				Next(out _);
 
+			_currentCalled = true;
 			return !Eof(out _);
 		}
 
