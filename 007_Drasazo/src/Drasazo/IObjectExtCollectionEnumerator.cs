@@ -57,13 +57,14 @@ public  interface IObjectExtCollectionEnumerator :  IBase, IDisposable, IEnumera
 
 	/// <summary>
 	/// The first MoveNext does not advance, so a fresh enumerator must already sit on its first
-	/// item. Until Current has been read, repeated MoveNext calls stay on the same item.
+	/// item. Each later MoveNext advances by one item.
 	/// </summary>
 	bool IEnumerator.MoveNext()
 	{
 		Errc Errcc;
 		if (_currentCalled)
 			Next(out Errcc);
+		_currentCalled = true;
 		return !Eof(out Errcc);
 	}
 }
