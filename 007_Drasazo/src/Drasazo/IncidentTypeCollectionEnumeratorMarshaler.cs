@@ -745,16 +745,16 @@ public class IncidentTypeCollectionEnumeratorMarshaler : ICustomMarshaler
 		}
 
 		/// <summary>
-		/// MoveNext advances only when Current has been read since the last First. The first call
-		/// after creation or Reset does not advance, so the native cursor is taken to already sit
-		/// on the first element. Two MoveNext calls with no Current read between them stay on the
-		/// same element.
+		/// MoveNext advances when Current has been read or MoveNext has run since the last First.
+		/// The first call after creation or Reset does not advance, so the native cursor is taken
+		/// to already sit on the first element. Every later MoveNext moves on by one element.
 		/// </summary>
 		bool IEnumerator.MoveNext()
 		{
 			Errc ec;
 			if (_currentCalled)
 				Next(out ec);
+			_currentCalled = true;
 			// The error code from Next is overwritten by the one from Eof, and neither is checked,
 			// so failures here never throw. MoveNext returns true exactly when Eof reports false.
 			return !Eof(out ec);
