@@ -101,13 +101,15 @@ namespace Drasazo
 
         bool IEnumerator.MoveNext()
         {
-            // Advances only once Current has been read since the last First. Example: First, then
-            // MoveNext runs only the Eof check. After Current is read, each later MoveNext calls
-            // Next before checking Eof.
+            // Advances on every call after the first since the last First. Example: First, then
+            // MoveNext runs only the Eof check. Each later MoveNext calls Next before checking
+            // Eof.
             if (_currentCalled)
             {
                 Next(out Errc _);
             }
+
+            _currentCalled = true;
 
             // Returns true while the native side reports data remaining. Eof returning true ends
             // the loop.
