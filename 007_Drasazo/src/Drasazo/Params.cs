@@ -388,10 +388,10 @@ public interface IParamsEnumerator : IBase, IDisposable, IEnumerator<StringMarsh
     }
 
     /// <summary>
-    /// MoveNext steps with Next only after Current has been read; before that it just checks Eof,
-    /// so the starting position is reported rather than skipped. The flag stays set until First, so
-    /// repeated MoveNext calls without a Current read before the first one leave the position
-    /// unchanged. Example with names a, b: MoveNext gives true at a, Current gives a, MoveNext
+    /// MoveNext steps with Next only after an earlier MoveNext or Current read; before that it just
+    /// checks Eof, so the starting position is reported rather than skipped. The flag stays set until
+    /// First, so each later MoveNext advances one position whether or not Current was read.
+    /// Example with names a, b: MoveNext gives true at a, Current gives a, MoveNext
     /// calls Next and gives true at b, Current gives b, MoveNext calls Next and gives false. Errors
     /// from Next and Eof are dropped.
     /// </summary>
@@ -402,6 +402,7 @@ public interface IParamsEnumerator : IBase, IDisposable, IEnumerator<StringMarsh
             Next(out _);
         }
 
+        _currentCalled = true;
         return !Eof(out var ec);
     }
 }
