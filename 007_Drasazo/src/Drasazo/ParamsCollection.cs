@@ -133,7 +133,7 @@ public interface IParamsCollectionEnumerator : IBase, IDisposable, IEnumerator<P
     }
 
     /// <summary>
-    /// MoveNext calls Next only after Current has been read at least once, so the starting item is
+    /// MoveNext calls Next only after an earlier MoveNext or a read of Current, so the starting item is
     /// never skipped. Errors from Next and Eof are dropped.
     /// </summary>
     bool IEnumerator.MoveNext()
@@ -142,6 +142,7 @@ public interface IParamsCollectionEnumerator : IBase, IDisposable, IEnumerator<P
         {
             Next(out _);
         }
+        _currentCalled = true;
 
         return !Eof(out var ec);
     }
