@@ -90,13 +90,13 @@ public interface IStringTableEnumerator : IBase, IDisposable, IEnumerator<String
 
     bool System.Collections.IEnumerator.MoveNext()
     {
-        // Next runs only after Current has been read. The first MoveNext therefore stays on the
-        // row that First or creation left. Two MoveNext calls with no Current read in between do
-        // not advance.
+        // Next runs on every MoveNext except the first one after First or creation, which stays
+        // on the row that First or creation left.
         if(_currentCalled)
         {
             Next(out var _);
         }
+        _currentCalled = true;
         return !Eof(out var _);
     }
 }
