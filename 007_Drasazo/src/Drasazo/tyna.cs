@@ -14,7 +14,7 @@ namespace Drasazo
         public StructPtr(T str)
         {
             Ptr = Marshal.AllocHGlobal(Marshal.SizeOf(str));
-            Marshal.StructureToPtr(str, Ptr, true);
+            Marshal.StructureToPtr(str, Ptr, false);
         }
 
         /// <summary>
