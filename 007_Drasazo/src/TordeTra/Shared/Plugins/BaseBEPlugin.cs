@@ -246,9 +246,13 @@ public class BaseBEPlugin<MethodsEnum, TopicsEnum> : IAsyncDisposable
         if(_webCoreClient == null || newConnectionState == BEClientConnectionState.Disconnected)
             return;
 
-        var states = await _webCoreClient.GetSystemStatus();
-        OnSystemStateChanged(states);
-        OnWebCoreClientConnected?.Invoke();
+        try {
+            var states = await _webCoreClient.GetSystemStatus();
+            OnSystemStateChanged(states);
+            OnWebCoreClientConnected?.Invoke();
+        } catch(Exception ex) {
+            _logger.Error($"error occured on reading system status after reconnect: {ex.Message}");
+        }
     }
 
     /// <summary>
