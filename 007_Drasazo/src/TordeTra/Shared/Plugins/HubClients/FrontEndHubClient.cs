@@ -119,6 +119,25 @@ namespace TordeTra.Shared.Plugins.HubClients
             // Reconnecting yields a new connection ID, so the registration sent in Connect is
             // repeated here.
             _hubConnection.Reconnected += HubConnection_Reconnected;
+            _hubConnection.Closed += HubConnection_Closed;
+        }
+
+        private Task HubConnection_Closed(Exception arg)
+        {
+            FailPendingCalls(new InvalidOperationException("Hub connection closed.", arg));
+            return Task.CompletedTask;
+        }
+
+        private void FailPendingCalls(Exception ex)
+        {
+            List<MethodCallInfo> pending;
+            lock (_methodCallInfos)
+            {
+                pending = new List<MethodCallInfo>(_methodCallInfos);
+                _methodCallInfos.Clear();
+            }
+            foreach (var call in pending)
+                call.TaskCompletionSource.TrySetException(ex);
         }
 
         private async Task HubConnection_Reconnected(string arg)
@@ -140,7 +159,8 @@ namespace TordeTra.Shared.Plugins.HubClients
             var tcs = new TaskCompletionSource<byte[]>();
             var callInfo = new MethodCallInfo(Guid.NewGuid(), tcs, ct);
             // The pending entry is added before anything is sent, so even a fast reply finds it.
-            _methodCallInfos.Add(callInfo);
+            lock (_methodCallInfos)
+                _methodCallInfos.Add(callInfo);
 
 
             int methodEnum = Convert.ToInt32(method);
@@ -149,8 +169,15 @@ namespace TordeTra.Shared.Plugins.HubClients
             // cancels the waiting task. The registration is removed once the call ends either way.
             CancellationTokenRegistration? ctr = ct?.Register(async () =>
             {
-                await _hubConnection.SendAsync(GlobalHubConstants.HubMethods.SEND_CANCEL_TO_BACKEND, _pluginGUID, method, callInfo.SessionID);
-                _methodCallInfos.Remove(callInfo);
+                try
+                {
+                    await _hubConnection.SendAsync(GlobalHubConstants.HubMethods.SEND_CANCEL_TO_BACKEND, _pluginGUID, method, callInfo.SessionID);
+                }
+                catch (Exception)
+                {
+                }
+                lock (_methodCallInfos)
+                    _methodCallInfos.Remove(callInfo);
                 tcs.TrySetCanceled();
             });
 
@@ -209,10 +236,33 @@ namespace TordeTra.Shared.Plugins.HubClients
             // A large reply arrives as a flag only; its payload is fetched by session ID before
             // the call completes.
             if (msg.IsBigMsg)
-                msg.MPObject = await _globalHubRestProxyClient.GetBigMsg(msg.SessionID);
+            {
+                try
+                {
+                    msg.MPObject = await _globalHubRestProxyClient.GetBigMsg(msg.SessionID);
+                }
+                catch (Exception ex)
+                {
+                    MethodCallInfo failed;
+                    lock (_methodCallInfos)
+                    {
+                        failed = _methodCallInfos.FirstOrDefault(x => x.SessionID == msg.SessionID);
+                        if (failed != null)
+                            _methodCallInfos.Remove(failed);
+                    }
+                    failed?.TaskCompletionSource.TrySetException(ex);
+                    return;
+                }
+            }
 
             // Replies with no pending entry, such as calls already cancelled, are ignored.
-            var call_tcs = _methodCallInfos.FirstOrDefault(x => x.SessionID == msg.SessionID);
+            MethodCallInfo call_tcs;
+            lock (_methodCallInfos)
+            {
+                call_tcs = _methodCallInfos.FirstOrDefault(x => x.SessionID == msg.SessionID);
+                if (call_tcs != null)
+                    _methodCallInfos.Remove(call_tcs);
+            }
             if (call_tcs != null)
             {
                 if (msg.Exception != null)
@@ -225,7 +275,6 @@ namespace TordeTra.Shared.Plugins.HubClients
                 {
                     call_tcs.TaskCompletionSource.SetResult(msg.MPObject);
                 }
-                _methodCallInfos.Remove(call_tcs);
             }
         }
 
@@ -281,6 +330,7 @@ namespace TordeTra.Shared.Plugins.HubClients
             if (caller == _rootCaller)
             {
                 await _hubConnection.DisposeAsync();
+                FailPendingCalls(new ObjectDisposedException(GetType().Name));
 
                 if (_globalHubRestProxyClient != null)
                     _globalHubRestProxyClient.Dispose();
