@@ -83,17 +83,21 @@ namespace TordeTra.Shared.Plugins.HubClients
         /// </summary>
         public async void BroadcastPluginsChanged()
         {
-            await _hubConnection.SendAsync(GlobalHubConstants.HubMethods.BROADCAST_UPDATED_PLUGINS_TO_FRONTEND);
+            // Fire-and-forget: a send that fails while the hub is not connected is dropped.
+            try { await _hubConnection.SendAsync(GlobalHubConstants.HubMethods.BROADCAST_UPDATED_PLUGINS_TO_FRONTEND); }
+            catch (Exception) { }
         }
 
         public async void BroadcastPluginStateChanged(Guid pluginId, ProcessWatcher.ProcessStatusEnum state)
         {
-            await _hubConnection.SendAsync(GlobalHubConstants.HubMethods.BROADCAST_PLUGIN_STATE_CHANGED_TO_FRONTEND, pluginId, state);
+            try { await _hubConnection.SendAsync(GlobalHubConstants.HubMethods.BROADCAST_PLUGIN_STATE_CHANGED_TO_FRONTEND, pluginId, state); }
+            catch (Exception) { }
         }
 
         public async void BroadcastSystemStateChanged(bool systemState)
         {
-            await _hubConnection.SendAsync(GlobalHubConstants.HubMethods.BROADCAST_SYSTEM_STATE_CHANGED_TO_FRONTEND, systemState);
+            try { await _hubConnection.SendAsync(GlobalHubConstants.HubMethods.BROADCAST_SYSTEM_STATE_CHANGED_TO_FRONTEND, systemState); }
+            catch (Exception) { }
         }
 
         private void OnReceiveUpdatedPluginsFromFE()
