@@ -27,12 +27,23 @@ namespace TordeTra.Shared.Tools
 				{
 					semaphore.Wait();
 
-					var nextTask = queueList.LastOrDefault();
-					if (nextTask == null)
-						continue;
+					Action nextTask;
+					lock (queueList)
+					{
+						nextTask = queueList.LastOrDefault();
+						if (nextTask == null)
+							continue;
 					
-					queueList.Remove(nextTask);
-					nextTask();
+						queueList.RemoveAt(queueList.Count - 1);
+					}
+					try
+					{
+						nextTask();
+					}
+					catch (Exception e)
+					{
+						Console.Error.WriteLine(e);
+					}
 				}
 			}
 			catch (Exception e)
@@ -44,12 +55,14 @@ namespace TordeTra.Shared.Tools
 			
 		public void Add(Action taskGenerator)
 		{
-			queueList.Add(taskGenerator.Invoke);
+			lock (queueList)
+				queueList.Add(taskGenerator.Invoke);
 			semaphore.Release();
 		}
 		public void Insert(Action taskGenerator)
 		{
-			queueList.Insert(0, taskGenerator.Invoke);
+			lock (queueList)
+				queueList.Insert(0, taskGenerator.Invoke);
 			semaphore.Release();
 		}
 
@@ -57,21 +70,29 @@ namespace TordeTra.Shared.Tools
 		{
 			while (queueList.Count > 0)
 			{
-				var lastTask = queueList.Last();
-				queueList.Remove(lastTask);
+				Action lastTask;
+				lock (queueList)
+				{
+					lastTask = queueList.LastOrDefault();
+					if (lastTask == null)
+						break;
+					queueList.RemoveAt(queueList.Count - 1);
+				}
 				lastTask();
 			}
 		}
 
 		public void Clear()
 		{
-			queueList.Clear();
+			lock (queueList)
+				queueList.Clear();
 			semaphore.Release();
 		}
 		
 		public void Dispose()
 		{
-			queueList.Clear();
+			lock (queueList)
+				queueList.Clear();
 			semaphore.Release();
 		}
 	}
