@@ -206,13 +206,14 @@ public class ProcessWatcher
 				// The pause lets a start that dies at once show HasExited, so the loop tries
 				// again.
 				Thread.Sleep(2000);
-				if (_process != null)
+				if (_process != null && !_process.HasExited)
 				{
 					ProcessStatus = ProcessStatusEnum.Started;
 					Log($"Started {_processName} process");
 					_process.EnableRaisingEvents = true;
 					_process.Exited += Process_Exited;
 					ProcessWasFound = false;
+					break;
 				}
 				else
 				{
