@@ -203,7 +203,7 @@ namespace TordeTra.Tools.TR.Services
 
 		private async Task<TRJSONObject?> GetParsedFileByNameFromCacheAsync(string fileName)
 		{
-			string path = Path.Combine(CommonDrasazoEnvironment.Instance.LocalePath, CommonDrasazoEnvironment.Instance.Locale, fileName);
+			string path = Path.Combine(CommonDrasazoEnvironment.Instance.LocalePath, _locale, fileName);
 			try
 			{
 				string jsonContent = await File.ReadAllTextAsync(path);
