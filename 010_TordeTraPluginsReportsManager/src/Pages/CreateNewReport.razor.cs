@@ -176,6 +176,7 @@ namespace TordeTra.Plugins.ReportsManager.Pages
             // _plugins stays null until this line runs after the await, and the grid shows the
             // loading box while it is null.
             _plugins = Data.GetReportPlugins();
+            StateHasChanged();
 
             // The list can be replaced at any time after start-up. InvokeAsync runs the redraw on
             // the renderer's dispatcher, which StateHasChanged requires.
