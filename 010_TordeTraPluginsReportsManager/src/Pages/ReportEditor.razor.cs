@@ -8,6 +8,7 @@ using TordeTra.Plugins.ReportsManager.Shared.FastComponents;
 using TordeTra.Plugins.ReportsManager.Shared.Plugins;
 using TordeTra.Plugins.ReportsManager.Shared.Tools;
 using TordeTra.Shared.Blazor.Services;
+using TordeTra.Shared.ProxyClients;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
@@ -16,7 +17,7 @@ using MudBlazor;
 
 namespace TordeTra.Plugins.ReportsManager.Pages;
 
-public class ReportEditor : ComponentBase
+public class ReportEditor : ComponentBase, IDisposable
 {
 	[Parameter]
 	public bool GenerateOnOpen { get; set; }
@@ -103,17 +104,19 @@ public class ReportEditor : ComponentBase
 		// Without a plugin nothing is subscribed and no editor is created.
 		if (Plugin == null) return;
 		
-		Data.OnReportDone += async (ReportRequest rr) =>
+		_onReportDone = async (ReportRequest rr) =>
 		{
 			// Several editors can share one DataService, so only results for this plugin and the
 			// current report hash are applied.
 			if (rr.PluginId == Plugin.Id && ReportHashCode == rr.ReportHash)
 				await InvokeAsync(() => SetReport(rr));
 		};
-		Data.OnReportDelete += (rr) =>
+		Data.OnReportDone += _onReportDone;
+		_onReportDelete = (rr) =>
 		{
 			if (rr.PluginId == Plugin.Id && ReportHashCode == rr.ReportHash) { }
 		};
+		Data.OnReportDelete += _onReportDelete;
 
 		// Before any report exists, ReportHashCode is null and the hash sent is 0.
 		var iGuid = await Data.GetClient().InitPlugin(Plugin.Id, ReportHashCode.GetValueOrDefault());
@@ -134,6 +137,19 @@ public class ReportEditor : ComponentBase
 
 	protected Type? _editorType;
 	protected BaseFEPlugin _plugin;
+
+	private Action<ReportRequest>? _onReportDone;
+	private Action<ReportRequest>? _onReportDelete;
+	private ReportsManagerEvents.UpdateEventHandler? _onClientUpdate;
+	private ReportsManagerEvents.PresetUpdateEventHandler? _onClientPresetUpdate;
+
+	public void Dispose()
+	{
+		Data.OnReportDone -= _onReportDone;
+		Data.OnReportDelete -= _onReportDelete;
+		Data.GetClient().Update -= _onClientUpdate;
+		Data.GetClient().PresetUpdate -= _onClientPresetUpdate;
+	}
 
 	private async Task OnPluginInited_Invoked()
 	{
@@ -162,20 +178,24 @@ public class ReportEditor : ComponentBase
 			_plugin = (BaseFEPlugin)x;
 			_plugin.OnPluginInited += OnPluginInited_Invoked;
 				
-			Data.GetClient().Update += (iGuid, data) =>
+			Data.GetClient().Update -= _onClientUpdate;
+			Data.GetClient().PresetUpdate -= _onClientPresetUpdate;
+			_onClientUpdate = (iGuid, data) =>
 			{
 				if (iGuid == _plugin.InstanceGUID)
 				{
 				   _plugin.InvokeOnUpdate(data);
 				}
 			};
-			Data.GetClient().PresetUpdate += (iGuid, data) =>
+			_onClientPresetUpdate = (iGuid, data) =>
 			{
 				if (iGuid == _plugin.InstanceGUID)
 				{
 					_plugin.InvokeOnPresetUpdate(data);
 				}
 			};
+			Data.GetClient().Update += _onClientUpdate;
+			Data.GetClient().PresetUpdate += _onClientPresetUpdate;
 		});
 		__builder.CloseComponent();
 	};
