@@ -225,9 +225,12 @@ public class ReportsHistory : ComponentBase
 		{
 			// The set is cleared before the reload. Otherwise the reloaded rows could still appear
 			// locked.
-			_pendingChangesList.Clear();
+			await InvokeAsync(async () =>
+			{
+				_pendingChangesList.Clear();
 
-			await _reportsTable.ReloadServerData();
+				await _reportsTable.ReloadServerData();
+			});
 
 			// The handler is invoked by the data service, so the re-render is routed through
 			// InvokeAsync onto the component's dispatcher.
