@@ -147,12 +147,13 @@ public partial class TimeMask : PatternMask
 			{
 				var otherHourFix = FixHour(otherHour);
 				if (otherHourFix != otherHour)
-					text = text.Remove(0, 2).Insert(minutePartIndex, $"{otherHourFix:D2}");
+					text = text.Remove(hourPartIndex, 2).Insert(hourPartIndex, $"{otherHourFix:D2}");
 			}
 			if (hasMinute && (isHourCorrect || isHourFull))
 			{
-				var otherMinuteFix = FixMinute(otherHour);
-				text = text.Remove(hourPartIndex, 2).Insert(hourPartIndex, $"{otherMinuteFix:D2}");
+				var otherMinuteFix = FixMinute(partMinute);
+				if (otherMinuteFix != partMinute)
+					text = text.Remove(minutePartIndex, 2).Insert(minutePartIndex, $"{otherMinuteFix:D2}");
 			}
 		}
 		catch (Exception)
