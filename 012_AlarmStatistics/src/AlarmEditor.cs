@@ -176,7 +176,7 @@ namespace AlarmStatistics
                         FastTreePreset? fl = _objectsTemplates.Find(x => x.Id == preset.Id);
                         if (fl != null)
                         {
-                            if (fl.Name == "") _objectsTemplates.Remove(fl);
+                            if (preset.Name == "") _objectsTemplates.Remove(fl);
                             else fl.Name = preset.Name;
                         }
                         //Если нет, то создаём.
