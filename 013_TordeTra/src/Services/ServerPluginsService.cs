@@ -99,7 +99,7 @@ public class ServerPluginsService : IAsyncDisposable
             if(broadcastUpdate)
             {
                 pluginsClient.BroadcastPluginsChanged();
-                OnPluginInfoUpdate.Invoke(_plugins);
+                OnPluginInfoUpdate?.Invoke(_plugins);
             }
         }
         return;
