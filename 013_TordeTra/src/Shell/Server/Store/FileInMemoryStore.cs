@@ -6,7 +6,11 @@ public class FileInMemoryStore
     private static Dictionary<Guid, FileInMemory> store = new Dictionary<Guid, FileInMemory>();
     public static MemoryStream? GetFile(Guid id)
     {
-        store.TryGetValue(id, out FileInMemory? file);
+        FileInMemory? file;
+        lock (store)
+        {
+            store.TryGetValue(id, out file);
+        }
 
         return file?.Get();
     }
@@ -33,6 +37,11 @@ public class FileInMemoryStore
         {
             token = new CancellationToken();
             await Task.Delay(STORE_TIMEOUT, token);
+            lock (store)
+            {
+                var key = store.FirstOrDefault(p => p.Value == this).Key;
+                store.Remove(key);
+            }
             Dispose();
         }
         public MemoryStream Get()
@@ -49,7 +58,11 @@ public class FileInMemoryStore
     public static Guid AddFileFromStream(MemoryStream stream)
     {
         var id = Guid.NewGuid();
-        store.Add(id, new FileInMemory(stream));
+        var entry = new FileInMemory(stream);
+        lock (store)
+        {
+            store.Add(id, entry);
+        }
 
         return id;
     }
