@@ -10,6 +10,7 @@ using FastReport;
 using FastReport.Data;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.Versioning;
 using System.Text.Json;
@@ -203,8 +204,8 @@ namespace AlarmStatistics
             string objectIds = string.Join(',', paramsModel.Objects.Values.Select(x => $"'{x}'"));
             // The queries take the range as Unix seconds through to_timestamp, while the header
             // shows it as day.month.year with 24-hour time.
-            var dateBegin = paramsModel.DateBegin.ConvertToUnixTimestamp();
-            var dateEnd = paramsModel.DateEnd.ConvertToUnixTimestamp();
+            var dateBegin = paramsModel.DateBegin.ConvertToUnixTimestamp().ToString(CultureInfo.InvariantCulture);
+            var dateEnd = paramsModel.DateEnd.ConvertToUnixTimestamp().ToString(CultureInfo.InvariantCulture);
             report.SetParameterValue("dateBegin", paramsModel.DateBegin.ToString("dd.MM.yyyy HH:mm:ss"));
             report.SetParameterValue("dateEnd", paramsModel.DateEnd.ToString("dd.MM.yyyy HH:mm:ss"));
 
