@@ -151,7 +151,7 @@ namespace Components
     bool Eof(out Errc ec);
 
     CmPluginMarshal Current(out Errc ec);
-    // Used internally to indicate that Current was called within the last iteration
+    // Used internally to indicate that Current or MoveNext was called since the last First
     // If not, it might be that Next was never called nor Reset, which is a needed condition
     // for MoveNext to work properly
     bool _currentCalled { get; set; }
@@ -197,7 +197,7 @@ namespace Components
     }
 
     /// <summary>
-    /// Same protocol as the visual action enumerator: no advance until Current has been read once,
+    /// Same protocol as the visual action enumerator: no advance on the first call after First,
     /// then one Next per call. With one plugin: MoveNext true, Current, MoveNext false.
     /// </summary>
     bool IEnumerator.MoveNext()
@@ -205,6 +205,7 @@ namespace Components
       if (_currentCalled)
         Next(out _);
 
+      _currentCalled = true;
       return !Eof(out Errc ec);
     }
   }

@@ -49,8 +49,8 @@ namespace Components
     }
 
     /// <summary>
-    /// Adapts the native First/Next/Eof/Current cursor to IEnumerator. MoveNext never calls Next
-    /// before Current has been read, so it relies on the cursor already sitting on the first
+    /// Adapts the native First/Next/Eof/Current cursor to IEnumerator. The first MoveNext after
+    /// creation or First does not call Next, so it relies on the cursor already sitting on the first
     /// element when created or after First.
     /// </summary>
     [Guid("97B7791E-E06B-3A67-B06C-4A8D7125BB35")]
@@ -77,8 +77,8 @@ namespace Components
             }
         }
         /// <summary>
-        /// Set by Current and cleared only by First. MoveNext uses it to tell the first call, which
-        /// must not advance, from later ones.
+        /// Set by Current and MoveNext and cleared only by First. MoveNext uses it to tell the
+        /// first call, which must not advance, from later ones.
         /// </summary>
         public Boolean _currentCalled { get; set; }
         void IEnumerator.Reset()
@@ -90,8 +90,8 @@ namespace Components
         /// With two items, the sequence runs as follows. MoveNext sees Eof false and returns true,
         /// and Current gives item 0 and sets the flag. MoveNext then calls Next and returns true,
         /// and Current gives item 1. The next MoveNext calls Next, sees Eof true and returns false.
-        /// Before the first read of Current, repeated MoveNext calls stay on the first element;
-        /// after it, every call advances. Error codes from Next and Eof are not checked here.
+        /// Only the first MoveNext after creation or First stays on the first element; every
+        /// later call advances. Error codes from Next and Eof are not checked here.
         /// </summary>
         bool IEnumerator.MoveNext()
         {
@@ -100,6 +100,7 @@ namespace Components
             {
                 Next(out ec);
             }
+            _currentCalled = true;
             return !Eof(out ec);
         }
 

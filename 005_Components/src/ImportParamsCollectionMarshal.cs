@@ -78,10 +78,10 @@ namespace Components {
       }
 
       /// <summary>
-      /// MoveNext advances only when Current has been read since First. With a fresh enumerator,
+      /// MoveNext advances unless it is the first call since First. With a fresh enumerator,
       /// the first MoveNext just checks Eof, so the first item is not skipped. Example: MoveNext
-      /// gives true, Current gives item 0, then the next MoveNext calls Next and checks Eof. Two
-      /// MoveNext calls with no Current between them do not advance. First is never called here, so
+      /// gives true, Current gives item 0, then the next MoveNext calls Next and checks Eof. Every
+      /// later MoveNext advances, whether or not Current was read. First is never called here, so
       /// the start position comes from the native side.
       /// </summary>
       bool System.Collections.IEnumerator.MoveNext() {
@@ -89,6 +89,7 @@ namespace Components {
           if(this._currentCalled) {
              this.Next(out ec);
           }
+          this._currentCalled = true;
           return !this.Eof(out ec);
       }
        public static new Guid Iid() {

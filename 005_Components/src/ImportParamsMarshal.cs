@@ -62,8 +62,8 @@ namespace Components
     }
 
     /// <summary>
-    /// Same cursor adaptation as the import objects enumerator. MoveNext advances only once Current
-    /// has been read since the last First, and errors from Next and Eof are not checked.
+    /// Same cursor adaptation as the import objects enumerator. MoveNext advances on every call but
+    /// the first since the last First, and errors from Next and Eof are not checked.
     /// </summary>
     [Guid("F057CC0F-ABEC-3868-856A-AE5CEFE8663E")]
     public interface IImportParamsEnumerator : Drasazo.IBase, IDisposable, IEnumerator<Drasazo.StringMarshal>
@@ -101,6 +101,7 @@ namespace Components
             {
                 Next(out ec);
             }
+            _currentCalled = true;
             return !Eof(out ec);
         }
 

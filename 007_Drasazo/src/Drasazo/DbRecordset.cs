@@ -134,10 +134,10 @@ namespace Drasazo
         }
 
         /// <summary>
-        /// Next is called only after Current has been read, so the first MoveNext only checks Eof.
+        /// Next is skipped only on the first MoveNext after First or creation; it only checks Eof.
         /// With three rows, foreach runs: MoveNext (Eof false), body, MoveNext (Next to row 2),
         /// body, MoveNext (Next to row 3), body, MoveNext (Next, Eof true), stop. Calling MoveNext
-        /// repeatedly without reading Current stays on the first row. Error codes from Next and Eof
+        /// again without reading Current still advances one row. Error codes from Next and Eof
         /// are dropped here.
         /// </summary>
         bool IEnumerator.MoveNext()
@@ -147,6 +147,7 @@ namespace Drasazo
                 Next(out Errc _);
             }
 
+            _currentCalled = true;
             return !Eof(out Errc ec);
         }
     }
@@ -519,8 +520,8 @@ namespace Drasazo
     public class DbRecordsetEnumeratorMarshal : BaseMarshal, IDbRecordsetEnumerator
     {
         /// <summary>
-        /// Set by reading Current and cleared only by First. MoveNext calls Next only while this is
-        /// true.
+        /// Set by reading Current or by MoveNext and cleared only by First. MoveNext calls Next
+        /// only while this is true.
         /// </summary>
         public bool _currentCalled { get; set; }
 
@@ -551,7 +552,7 @@ namespace Drasazo
         }
 
         /// <summary>
-        /// Next leaves the flag alone. Once Current has been read, every MoveNext advances until
+        /// Next leaves the flag alone. Once Current or MoveNext has run, every MoveNext advances until
         /// First runs again.
         /// </summary>
         public void Next(out Errc ec)

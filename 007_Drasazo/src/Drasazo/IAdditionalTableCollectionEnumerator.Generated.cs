@@ -43,6 +43,7 @@ bool IEnumerator.MoveNext()
 	// Advances only when _currentCalled is true; otherwise MoveNext just reports whether the
 	// current position is at the end.
 	if(_currentCalled) Next(out var _);
+	_currentCalled = true;
 	return !Eof(out var _);
 }
 

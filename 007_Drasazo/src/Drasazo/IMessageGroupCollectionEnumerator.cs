@@ -28,8 +28,8 @@ public interface IMessageGroupCollectionEnumerator : IBase, IEnumerator<MessageG
 	MessageGroupMarshal Current(out Errc ec);
 	
 	/// <summary>
-	/// Current sets this flag and First clears it. MoveNext reads it to decide whether to advance
-	/// before testing Eof.
+	/// Current and MoveNext set this flag and First clears it. MoveNext reads it to decide whether
+	/// to advance before testing Eof.
 	/// </summary>
 	bool _currentCalled
 	{
@@ -59,7 +59,7 @@ public interface IMessageGroupCollectionEnumerator : IBase, IEnumerator<MessageG
 	}
 	/// <summary>
 	/// Right after First, MoveNext only tests Eof, so the first item is not skipped. Later calls
-	/// advance only if Current was read in between. With A,B: true (A), read, then Next gives true
+	/// advance whether or not Current was read. With A,B: true (A), read, then Next gives true
 	/// (B).
 	/// </summary>
 	bool IEnumerator.MoveNext()
@@ -69,6 +69,7 @@ public interface IMessageGroupCollectionEnumerator : IBase, IEnumerator<MessageG
 		{
 			Next(out ec);
 		}
+		_currentCalled = true;
 		return !Eof(out ec);
 	}
 }

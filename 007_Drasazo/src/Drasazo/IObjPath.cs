@@ -73,8 +73,8 @@ public interface IObjPathEnumerator : IBase, IDisposable, IEnumerator<ObjPathEnt
     new ObjPathEntryMarshal Current(out Errc ec);
     #region Helper
     /// <summary>
-    /// Current sets this and First clears it. MoveNext reads it to decide whether to step before it
-    /// tests Eof.
+    /// Current and MoveNext set this and First clears it. MoveNext reads it to decide whether to
+    /// step before it tests Eof.
     /// </summary>
     bool _currentCalled { get; set; } // needed to addess the issue of the first element missing if Current is called before MoveNext (Drasazo Issue #353)
 
@@ -93,13 +93,14 @@ public interface IObjPathEnumerator : IBase, IDisposable, IEnumerator<ObjPathEnt
     void IEnumerator.Reset() => First(out _);
     bool System.Collections.IEnumerator.MoveNext()
     {
-        // The code treats a fresh enumerator as already on the first element. Until Current has
-        // been read after construction or First, MoveNext only tests Eof; after that, every call
+        // The code treats a fresh enumerator as already on the first element. On the first call
+        // after construction or First, MoveNext only tests Eof; after that, every call
         // steps first. Example with A, B: MoveNext true on A, Current A, MoveNext steps and is
         // true on B, Current B, MoveNext steps, Eof is reached, false.
         if (_currentCalled)
             Next(out _);
-        // _currentCalled is set to true when Current is called. (Drasazo Issue #353)
+        // _currentCalled is set to true when Current or MoveNext is called.
+        _currentCalled = true;
         var result = !Eof(out _);
         // Errors from Next and Eof are discarded, so only the Eof result decides whether
         // enumeration continues.

@@ -71,8 +71,8 @@ public interface IObjPathCollectionEnumerator : IBase, IDisposable, IEnumerator<
     new ObjPathMarshal Current(out Errc ec);
     #region Helper
     /// <summary>
-    /// Current sets this and First clears it. It tells MoveNext whether the enumerator has moved
-    /// off its initial position.
+    /// Current and MoveNext set this and First clears it. It tells MoveNext whether to step off
+    /// the current position.
     /// </summary>
     bool _currentCalled { get; set; } // needed to addess the issue of the first element missing if Current is called before MoveNext (Drasazo Issue #353)
 
@@ -92,11 +92,12 @@ public interface IObjPathCollectionEnumerator : IBase, IDisposable, IEnumerator<
     bool System.Collections.IEnumerator.MoveNext()
     {
         // A fresh or reset enumerator is taken to already be on its first element, so no step
-        // happens until Current has been read once. After that, each call steps before testing
+        // happens on the first call. After that, each call steps before testing
         // Eof. Example with paths P1, P2: true on P1, true on P2, then false.
         if (_currentCalled)
             Next(out _);
-        // _currentCalled is set to true when Current is called. (Drasazo Issue #353)
+        // _currentCalled is set to true when Current or MoveNext is called.
+        _currentCalled = true;
         var result = !Eof(out _);
         // Errors from Next and Eof are dropped here, so enumeration stops only when Eof reports
         // true.

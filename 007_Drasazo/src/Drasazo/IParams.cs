@@ -174,7 +174,7 @@ public interface IParamsEnumerator : IBase, IDisposable, IEnumerator<StringMarsh
     new StringMarshal Current(out Errc ec);
     #region Helper
     /// <summary>
-    /// Current sets this and First clears it. MoveNext steps only when it is true.
+    /// Current and MoveNext set this and First clears it. MoveNext steps only when it is true.
     /// </summary>
     bool _currentCalled { get; set; } // needed to addess the issue of the first element missing if Current is called before MoveNext (Drasazo Issue #353)
 
@@ -194,11 +194,12 @@ public interface IParamsEnumerator : IBase, IDisposable, IEnumerator<StringMarsh
     bool System.Collections.IEnumerator.MoveNext()
     {
         // A fresh or reset enumerator is taken to already be on its first name, so nothing is
-        // stepped until Current has been read once. After that, every call steps before testing
+        // stepped on the first call. After that, every call steps before testing
         // Eof. Example with names a, b: true on a, true on b, then false.
         if (_currentCalled)
             Next(out _);
-        // _currentCalled is set to true when Current is called. (Drasazo Issue #353)
+        // _currentCalled is set to true when Current or MoveNext is called.
+        _currentCalled = true;
         var result = !Eof(out _);
         // Errors from Next and Eof are discarded, so only the Eof result ends the loop.
         return (result);

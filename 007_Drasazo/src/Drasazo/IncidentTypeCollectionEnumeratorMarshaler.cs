@@ -529,8 +529,8 @@ public class IncidentTypeCollectionEnumeratorMarshaler : ICustomMarshaler
 		}
 
 		/// <summary>
-		/// This flag drives IEnumerator.MoveNext. Current sets it and First clears it. It is public
-		/// and settable, so any outside write changes whether the next MoveNext advances.
+		/// This flag drives IEnumerator.MoveNext. Current and MoveNext set it and First clears it.
+		/// It is public and settable, so any outside write changes whether the next MoveNext advances.
 		/// </summary>
 		public bool _currentCalled { get; set; }
 
@@ -857,10 +857,11 @@ public class IncidentTypeCollectionEnumeratorMarshaler : ICustomMarshaler
 		bool IEnumerator.MoveNext()
 		{
 			Errc ec;
-			// This uses the same rule as the chain enumerator: advance only after Current was
-			// read. Whether First clears the flag here depends on the implementing class.
+			// This uses the same rule as the chain enumerator: advance on every call but the first
+			// since First. Whether First clears the flag here depends on the implementing class.
 			if (_currentCalled)
 				Next(out ec);
+			_currentCalled = true;
 			return !Eof(out ec);
 		}
 	}

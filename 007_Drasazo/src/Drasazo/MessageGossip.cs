@@ -20,8 +20,8 @@ public interface IMsgDescriptionCollectionEnumerator : IBase, IEnumerator<MsgDes
     MsgDescriptionMarshal Current(out Errc ec);
 
     /// <summary>
-    /// Current sets this flag and First clears it. MoveNext checks it to decide whether to call
-    /// Next before testing Eof.
+    /// Current and MoveNext set this flag and First clears it. MoveNext checks it to decide
+    /// whether to call Next before testing Eof.
     /// </summary>
     bool _currentCalled { get; set; }
 
@@ -66,9 +66,9 @@ public interface IMsgDescriptionCollectionEnumerator : IBase, IEnumerator<MsgDes
     }
 
     /// <summary>
-    /// Until Current has been read after the last First, MoveNext only tests Eof and stays on the
-    /// same item. Once Current has been read, every later MoveNext calls Next, even if Current is
-    /// not read again. Error codes from Next and Eof are discarded and never reach Errc.ThrowError.
+    /// On the first call after the last First, MoveNext only tests Eof and stays on the
+    /// same item. After that, every later MoveNext calls Next, even if Current is
+    /// never read. Error codes from Next and Eof are discarded and never reach Errc.ThrowError.
     /// </summary>
     bool IEnumerator.MoveNext()
     {
@@ -77,6 +77,7 @@ public interface IMsgDescriptionCollectionEnumerator : IBase, IEnumerator<MsgDes
             Next(out _);
         }
 
+        _currentCalled = true;
         return !Eof(out Errc ec);
     }
 }

@@ -140,8 +140,8 @@ public interface IMsgParamsEnumerator : IBase, IEnumerator<int>
     }
 
     /// <summary>
-    /// The cursor moves only after Current has been read at least once since the last First. Before
-    /// that, repeated calls return the same answer. Error codes from Next and Eof are dropped.
+    /// The cursor moves on every call except the first one since the last First, whether or
+    /// not Current was read. Error codes from Next and Eof are dropped.
     /// </summary>
     bool IEnumerator.MoveNext()
     {
@@ -150,6 +150,7 @@ public interface IMsgParamsEnumerator : IBase, IEnumerator<int>
             Next(out _);
         }
 
+        _currentCalled = true;
         return !Eof(out Errc ec);
     }
 }

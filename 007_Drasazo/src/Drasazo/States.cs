@@ -249,6 +249,7 @@ public interface IStatesGroupEnumerator : IBase, IEnumerator<StateInfoMarshal>
 		Errc ec;
 		if(_currentCalled)
 			Next(out ec);
+		_currentCalled = true;
 		return !Eof(out ec);
 	}
 

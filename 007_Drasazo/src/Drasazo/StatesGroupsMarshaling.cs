@@ -93,11 +93,11 @@ public interface IStatesGroupsEnumerator:IBase, IEnumerator<StatesGroupMarshal>
         First(out ec);
     }
     /// <summary>
-    /// The enumerator advances only after Current has been read, so the first call reports the item
+    /// The enumerator advances on every call but the first, so the first call reports the item
     /// the native enumerator starts on. For groups a, b: the first call returns true without Next
     /// and Current gives a. The second call runs Next, returns true, and Current gives b. The third
     /// call runs Next, Eof holds, and it returns false. An empty set returns false on the first
-    /// call. Two calls without reading Current do not advance. Errors from Next are overwritten by
+    /// call. Later calls advance even if Current was not read. Errors from Next are overwritten by
     /// Eof, and neither error is raised.
     /// </summary>
     bool IEnumerator.MoveNext()
@@ -107,6 +107,7 @@ public interface IStatesGroupsEnumerator:IBase, IEnumerator<StatesGroupMarshal>
         {
             Next(out ec);
         }
+        _currentCalled=true;
         return !Eof(out ec);
     }
 }

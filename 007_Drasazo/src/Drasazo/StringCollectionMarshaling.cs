@@ -83,9 +83,9 @@ public interface IStringCollectionEnumerator:IBase, IEnumerator<StringMarshal>
         First(out ec);
     }
     /// <summary>
-    /// Next runs only once Current has been read, so the first call checks Eof at the starting
+    /// Next runs on every call but the first, so the first call checks Eof at the starting
     /// item. For strings x, y this yields x, then y, then false. An empty collection returns false
-    /// at once. Repeated calls without reading Current stay on the same item. Errors from Next and
+    /// at once. Repeated calls without reading Current still advance. Errors from Next and
     /// Eof are not raised.
     /// </summary>
     bool IEnumerator.MoveNext()
@@ -95,6 +95,7 @@ public interface IStringCollectionEnumerator:IBase, IEnumerator<StringMarshal>
         {
             Next(out ec);
         }
+        _currentCalled=true;
         return !Eof(out ec);
     }
 }
