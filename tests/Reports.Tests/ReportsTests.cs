@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.Json;
 using TordeTra.Plugins.ReportsManager.Data;
 using TordeTra.Plugins.ReportsManager.Shared.Data;
@@ -81,14 +82,21 @@ public partial class ReportsTests(World world) : IClassFixture<World>
         var extended = Tables(_be.Generate(Events, EventsParams(true, true)));
         Assert.Equal(3, extended[0].Count);
         Assert.Contains("demo", extended[0][2]);
+        // A server with a comma as its decimal separator gets the same rows.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
+        try { Assert.Equal(plain, Tables(_be.Generate(Events, EventsParams(false)))); }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]
     public void ConnectionsListTheDeviceAndItsItemsOfTheChosenTypes()
     {
-        var tables = Tables(_be.Generate(Connections, ConnectionsParams));
+        var report = _be.Generate(Connections, ConnectionsParams);
+        var tables = Tables(report);
         Assert.Contains("RT device", Assert.Single(tables[0]));
         Assert.Contains("RT reader", Assert.Single(tables[1]));
+        Assert.Equal(report.ReportHash, _be.Request(_be.Init(Connections), ConnectionsParams, findGenerated: true).ReportHash);
     }
 
     [Theory, InlineData(true), InlineData(false)]
