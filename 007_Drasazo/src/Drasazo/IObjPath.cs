@@ -76,7 +76,7 @@ public interface IObjPathEnumerator : IBase, IDisposable, IEnumerator<ObjPathEnt
     /// Current and MoveNext set this and First clears it. MoveNext reads it to decide whether to
     /// step before it tests Eof.
     /// </summary>
-    bool _currentCalled { get; set; } // needed to addess the issue of the first element missing if Current is called before MoveNext (Drasazo Issue #353)
+    bool _currentCalled { get; set; } // needed to addess the issue of the first element missing if Current is called before MoveNext
 
     new public static Guid Iid()
     {
@@ -181,7 +181,7 @@ public class ObjPathEnumeratorMarshal : BaseMarshal, IObjPathEnumerator
     /// Starts false so that the first MoveNext on a fresh enumerator does not step past the first
     /// element.
     /// </summary>
-    public bool _currentCalled { get; set; } = false; // needed to addess the issue of the first element missing if Current is called before MoveNext (Drasazo Issue #353)
+    public bool _currentCalled { get; set; } = false; // needed to addess the issue of the first element missing if Current is called before MoveNext
 
     /// <summary>
     /// IObjPathEnumerator interface method

@@ -74,7 +74,7 @@ public interface IObjPathCollectionEnumerator : IBase, IDisposable, IEnumerator<
     /// Current and MoveNext set this and First clears it. It tells MoveNext whether to step off
     /// the current position.
     /// </summary>
-    bool _currentCalled { get; set; } // needed to addess the issue of the first element missing if Current is called before MoveNext (Drasazo Issue #353)
+    bool _currentCalled { get; set; } // needed to addess the issue of the first element missing if Current is called before MoveNext
 
     new public static Guid Iid()
     {
@@ -176,7 +176,7 @@ public class ObjPathCollectionEnumeratorMarshal : BaseMarshal, IObjPathCollectio
     /// <summary>
     /// Starts false so that the first MoveNext does not skip the first path.
     /// </summary>
-    public bool _currentCalled { get; set; } = false; // needed to addess the issue of the first element missing if Current is called before MoveNext (Drasazo Issue #353)
+    public bool _currentCalled { get; set; } = false; // needed to addess the issue of the first element missing if Current is called before MoveNext
 
     /// <summary>
     /// IObjPathCollectionEnumerator interface method

@@ -176,7 +176,7 @@ public interface IParamsEnumerator : IBase, IDisposable, IEnumerator<StringMarsh
     /// <summary>
     /// Current and MoveNext set this and First clears it. MoveNext steps only when it is true.
     /// </summary>
-    bool _currentCalled { get; set; } // needed to addess the issue of the first element missing if Current is called before MoveNext (Drasazo Issue #353)
+    bool _currentCalled { get; set; } // needed to addess the issue of the first element missing if Current is called before MoveNext
 
     new public static Guid Iid()
     {
