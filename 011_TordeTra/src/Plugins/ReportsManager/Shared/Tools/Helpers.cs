@@ -83,8 +83,8 @@ namespace TordeTra.Plugins.ReportsManager.Shared.Tools
         {
             using (MD5 md5 = MD5.Create())
             {
-                byte[] utf8Bytes = Encoding.ASCII.GetBytes(str);
-                byte[] res = md5.ComputeHash(utf8Bytes);
+                byte[] asciiBytes = Encoding.ASCII.GetBytes(str);
+                byte[] res = md5.ComputeHash(asciiBytes);
                 byte[] final = new byte[16];
                 Array.Copy(res, final, 16);
                 return new Guid(final);
