@@ -27,15 +27,9 @@ namespace TordeTra.Shared.Tools
 				{
 					semaphore.Wait();
 
-					Action nextTask;
-					lock (queueList)
-					{
-						nextTask = queueList.LastOrDefault();
-						if (nextTask == null)
-							continue;
-					
-						queueList.RemoveAt(queueList.Count - 1);
-					}
+					var nextTask = TakeLast();
+					if (nextTask == null)
+						continue;
 					try
 					{
 						nextTask();
@@ -68,17 +62,18 @@ namespace TordeTra.Shared.Tools
 
 		public void RunAllQueries()
 		{
-			while (queueList.Count > 0)
-			{
-				Action lastTask;
-				lock (queueList)
-				{
-					lastTask = queueList.LastOrDefault();
-					if (lastTask == null)
-						break;
-					queueList.RemoveAt(queueList.Count - 1);
-				}
+			while (TakeLast() is { } lastTask)
 				lastTask();
+		}
+
+		private Action? TakeLast()
+		{
+			lock (queueList)
+			{
+				var last = queueList.LastOrDefault();
+				if (last != null)
+					queueList.RemoveAt(queueList.Count - 1);
+				return last;
 			}
 		}
 
