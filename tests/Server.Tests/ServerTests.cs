@@ -49,6 +49,7 @@ public class ServerTests(ServerFixture server)
         await using var without = new HubConnectionBuilder().WithUrl(GlobalHub).AddMessagePackProtocol().Build();
         await without.StartAsync();
         await Assert.ThrowsAsync<Microsoft.AspNetCore.SignalR.HubException>(() => without.InvokeAsync("SubscribeForTopic", Guid.NewGuid(), 1));
+        await Assert.ThrowsAsync<Microsoft.AspNetCore.SignalR.HubException>(() => without.InvokeAsync("RegisterBackEndClient", Guid.NewGuid()));
     }
 
     [Fact]
@@ -72,6 +73,8 @@ public class ServerTests(ServerFixture server)
         var big = new string('x', 30000);
         Assert.Equal(big + "!", await fe.CallMethod<string, string>(TestPluginInfo.Methods.Echo, big));
         await fe.DisposeAsync(this);
+        var anonymous = await server.Client().PostAsync($"globalHub/uploadBigMsg?sessionId={Guid.NewGuid()}", new ByteArrayContent([1]));
+        Assert.Equal(System.Net.HttpStatusCode.Unauthorized, anonymous.StatusCode);
     }
 
     [Fact]

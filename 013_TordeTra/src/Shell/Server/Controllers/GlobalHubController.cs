@@ -1,4 +1,5 @@
 using TordeTra.Shell.Server.Services;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using System;
 using System.Threading.Tasks;
@@ -38,6 +39,7 @@ namespace TordeTra.Shell.Server.Controllers
 
         [HttpPost]
         [Route("uploadBigMsg")]
+        [Authorize]
         [DisableRequestSizeLimit]
         public async Task<ActionResult> UploadBigMsg([FromQuery] Guid sessionId)
         {

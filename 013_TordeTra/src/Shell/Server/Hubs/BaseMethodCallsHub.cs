@@ -1,5 +1,7 @@
+using TordeTra.Shared.Models.Auth;
 using TordeTra.Shared.Plugins.HubClients;
 using TordeTra.Shell.Server.Hubs.Utils;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.SignalR;
 using System.Security.Claims;
@@ -26,6 +28,7 @@ public class BaseMethodCallsHub : Hub
         await _hubClientsManager.RegisterFEClient(feConnId, pGUID, userIdFromClaims);
     }
 
+    [Authorize(Roles = nameof(UserRole.Administrator))]
     public async Task RegisterBackEndClient(Guid pGUID)
     {
         _logger?.LogInformation($"Register BackEnd GUID - {pGUID}");

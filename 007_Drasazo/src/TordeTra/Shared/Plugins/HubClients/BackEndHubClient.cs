@@ -78,6 +78,8 @@ public class BackEndHubClient<MethodsEnumType, TopicsEnumType> : IAsyncDisposabl
                     Login = "backEnd",
                     Password = PlatformDrasazoEnvironment.Instance.WebBackEndsAuthPW,
                 });                
+                // Big messages are uploaded with the same token.
+                _httpClient.DefaultRequestHeaders.Authorization = token == null ? null : new("Bearer", token);
             }
             catch (HttpRequestException ex)
             {

@@ -35,6 +35,9 @@ public abstract class BaseFrontEndHubClient : IDisposable
         _pluginGUID = pInfo.GetGuid();
         _accessToken = accessToken;
         _globalHubRestProxyClient = new GlobalHubRestProxyClient(httpClient);
+        // Big messages are uploaded with the same token as the hub connection.
+        if (!string.IsNullOrEmpty(accessToken))
+            httpClient.DefaultRequestHeaders.Authorization = new("Bearer", accessToken);
 
         _hubConnection = new HubConnectionBuilder()
             .WithUrl(uri, o =>
