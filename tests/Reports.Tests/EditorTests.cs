@@ -120,6 +120,17 @@ public partial class ReportsTests
         await proxy.DisposeAsync();
     }
 
+    [Fact]
+    public async Task AReportThatNeedsThePermissionStartsOnlyForAUserWhoHasIt()
+    {
+        var backend = (await Shell.Instance).Backend;
+        backend.Context = new("conn-3", Backend.Other.ToString());
+        Assert.Equal(Guid.Empty, backend.Init(Events));
+        Assert.NotEqual(Guid.Empty, backend.Init(AlarmShift));
+        backend.Context = new("conn-1", Backend.User.ToString());
+        Assert.NotEqual(Guid.Empty, backend.Init(Events));
+    }
+
     private class HttpFactory(HttpClient http) : IHttpClientFactory
     {
         public HttpClient CreateClient(string name) => http;

@@ -41,7 +41,7 @@ public sealed class Shell
         shell._webCore = new(new WebCorePluginInfo(), Helpers.MakeHubUriTo(HubConstants.HubTypes.WebCore, Internal.ToString()));
         shell._webCore.CreateMethod<List<Plugin>>(WebCoreMethods.Methods.GetPlugins, (c, ct) => [new Plugin { Name = "ReportsManager", Guid = new ReportsManagerPI().GetGuid() }]);
         shell._webCore.CreateMethod<WebCoreMethods.GetUserPermissionsArguments, string>(WebCoreMethods.Methods.GetUserPermissions,
-            (c, args, ct) => System.Text.Json.JsonSerializer.Serialize(ArcUserPermissions.MaxPermissions));
+            (c, args, ct) => System.Text.Json.JsonSerializer.Serialize(args.UserGuid == Backend.Other ? new ArcUserPermissions { Reports = ArcUserPermissions.PermissionStatus.Forbidden } : ArcUserPermissions.MaxPermissions));
         shell._webCore.CreateMethod<ProcessWatcher.ProcessStatusEnum[]>(WebCoreMethods.Methods.GetSystemStatus,
             (c, ct) => [ProcessWatcher.ProcessStatusEnum.Started, ProcessWatcher.ProcessStatusEnum.Started]);
         await shell._webCore.Connect();

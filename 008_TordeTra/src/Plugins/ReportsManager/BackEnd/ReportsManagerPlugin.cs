@@ -150,12 +150,15 @@ namespace TordeTra.Plugins.ReportsManager.BackEnd
 
         protected override Guid InitPlugin(BEHubContext context, Guid pluginGuid, int reportHash, CancellationToken? ct = null)
         {
-            if (_pluginsTypes.TryGetValue(pluginGuid, out Type? pluginType))
+            // Only a plug-in that GetPlugins lists for the user is started. Without -rpcUri there
+            // is no hub and no WebCore client to ask.
+            if (_pluginsTypes.TryGetValue(pluginGuid, out Type? pluginType) && (_webCoreClient == null || GetPlugins(context).GetAwaiter().GetResult().Any(p => p.Id == pluginGuid)))
             {
                 Guid userId = context.UserId != null ? Guid.Parse(context.UserId) : Guid.Empty;
                 string connectionid = context.ConnectionId != null ? context.ConnectionId : string.Empty;
 
-                var reportSaveData = _reports.FirstOrDefault(x => x.ReportRequest?.ReportHash == reportHash);
+                ReportSaveData? reportSaveData;
+                lock (_reports) reportSaveData = _reports.FirstOrDefault(x => x.ReportRequest?.ReportHash == reportHash);
 
                 var pluginInstance = (BaseBEPlugin?)Activator.CreateInstance(
                     pluginType,
@@ -287,7 +290,7 @@ namespace TordeTra.Plugins.ReportsManager.BackEnd
                             if (rsd.ReportRequest.ReportDone == true)
                                 rsd.ReportRequest.ReportFile = $"{rsd.ReportRequest.ReportHash}.fpx";
                         }
-                        _reports.Add(rsd);
+                        lock (_reports) _reports.Add(rsd);
                         report.Dispose();
                     }
                 }
@@ -403,7 +406,7 @@ namespace TordeTra.Plugins.ReportsManager.BackEnd
 
                 ReportRequest? repReq = null;
                 if (findGenerated)
-                    repReq = _reports.Select(x => x.ReportRequest).FirstOrDefault(x => x != null && x.ReportHash == reportHashCode && x?.Aborted != true);
+                    lock (_reports) repReq = _reports.Select(x => x.ReportRequest).FirstOrDefault(x => x != null && x.ReportHash == reportHashCode && x?.Aborted != true);
 
                 if (repReq == null)
                 {
@@ -441,7 +444,7 @@ namespace TordeTra.Plugins.ReportsManager.BackEnd
 
                     bePlugin.ReportData = rsd;
 
-                    _reports.Add(rsd);
+                    lock (_reports) _reports.Add(rsd);
 
 
                     // Отправка счетчика обновлений пользователю. Для отображения, что запрос принят
@@ -506,8 +509,8 @@ namespace TordeTra.Plugins.ReportsManager.BackEnd
                                 InvokeReportDone(repReq);
                             }
                         }
-                        catch (Exception ex) when (ex is AggregateException ||
-                                ex is OperationCanceledException)
+                        catch (Exception ex) when (ex is OperationCanceledException ||
+                                (ex is AggregateException && ex.InnerException is TaskCanceledException))
                         {
 #if THROW_AGGREGATE_EXCEPTION
                             if (ex is OperationCanceledException || (ex is AggregateException && ex.InnerException is TaskCanceledException))
@@ -590,8 +593,9 @@ namespace TordeTra.Plugins.ReportsManager.BackEnd
 
         protected override ReportTableData GetReports(BEHubContext context, ReportTableState state, CancellationToken? ct = null)
         {
-            var query = _reports
-                .Select(x => x.ReportRequest ?? new ReportRequest())
+            ReportRequest[] reports;
+            lock (_reports) reports = _reports.Select(x => x.ReportRequest ?? new ReportRequest()).ToArray();
+            var query = reports
                 .Where(x => x.AuthorId == (context.UserId != null ? Guid.Parse(context.UserId) : Guid.Empty));
 
             switch (state.SortLabel)
@@ -614,7 +618,8 @@ namespace TordeTra.Plugins.ReportsManager.BackEnd
 
         protected override void RemoveReport(BEHubContext context, ReportRequest report, CancellationToken? ct = null)
         {
-            var reportData = _reports.FirstOrDefault(x => x.ReportRequest?.Id == report.Id);
+            ReportSaveData? reportData;
+            lock (_reports) reportData = _reports.FirstOrDefault(x => x.ReportRequest?.Id == report.Id);
 
             if (reportData != null && reportData.ReportRequest != null)
             {
@@ -639,9 +644,10 @@ namespace TordeTra.Plugins.ReportsManager.BackEnd
                     }
                 }
 
-                _reports.Remove(reportData);
+                lock (_reports) _reports.Remove(reportData);
 
-                var pair = _plugins.FirstOrDefault(x => x.Value.ReportData?.ReportRequest?.Id == report.Id);
+                KeyValuePair<Guid, BaseBEPlugin> pair;
+                lock (_pluginsLock) pair = _plugins.FirstOrDefault(x => x.Value.ReportData?.ReportRequest?.Id == report.Id);
                 if (pair.Value != null)
                     pair.Value.AbortReport();
 
