@@ -1,6 +1,8 @@
+using System;
 using System.Linq;
 using System.Runtime.Versioning;
 using System.Security.Cryptography;
+using System.Text;
 
 namespace TordeTra.Shared.Tools;
 
@@ -9,7 +11,7 @@ public class Encrypt
 	[UnsupportedOSPlatform("browser")]
 	public static string PasswordSecretAlgorithm(string password, string salt)
 	{
-		string res = Helpers.CreateMD5(salt + (Helpers.CreateMD5(password + salt)) + salt);
+		string res = Convert.ToHexString(Rfc2898DeriveBytes.Pbkdf2(password, Encoding.UTF8.GetBytes(salt), 100000, HashAlgorithmName.SHA256, 32));
 		return res;
 	}
 	
