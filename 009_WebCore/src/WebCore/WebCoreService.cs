@@ -181,7 +181,8 @@ namespace WebCore
 
             // Reached after both success and failure, so plugin backends are stopped and the
             // connection is cancelled every time the shell exits.
-            webServerWatcher.WaitForExit();
+            // Null once StopWebServer has stopped the shell.
+            webServerWatcher?.WaitForExit();
             PluginsManager.StopPluginsBackend();
             Plugin!.CancelConnection();
 
