@@ -108,20 +108,28 @@ namespace TordeTra.Plugins.ReportsManager.Data
         /// </summary>
         private async void LoadPlugins()
         {
-            var plugins = await _client.GetPlugins();
-            _reportPlugins = plugins ?? new List<ReportPlugin>();
-            // The list is sorted by Name so every consumer gets a stable order.
-            _reportPlugins = _reportPlugins.OrderBy(x => x.Name).ToList();
-            foreach (var plugin in _reportPlugins)
+            // An async void method has no caller to take its exception, so it stops here.
+            try
             {
-                foreach (var file in plugin.TrFiles)
+                var plugins = await _client.GetPlugins();
+                _reportPlugins = plugins ?? new List<ReportPlugin>();
+                // The list is sorted by Name so every consumer gets a stable order.
+                _reportPlugins = _reportPlugins.OrderBy(x => x.Name).ToList();
+                foreach (var plugin in _reportPlugins)
                 {
-                    // Translation files are fetched one at a time and before OnPluginsListUpdated
-                    // fires, so listeners get plugins whose locales are already cached.
-                    await _cacheLocalesService.GetLocalizationForFileAsync(file);
+                    foreach (var file in plugin.TrFiles)
+                    {
+                        // Translation files are fetched one at a time and before OnPluginsListUpdated
+                        // fires, so listeners get plugins whose locales are already cached.
+                        await _cacheLocalesService.GetLocalizationForFileAsync(file);
+                    }
                 }
+                OnPluginsListUpdated?.Invoke(_reportPlugins);
             }
-            OnPluginsListUpdated?.Invoke(_reportPlugins);
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex);
+            }
         }
         /// <summary>
         /// Запрос отчётов
@@ -213,7 +221,7 @@ namespace TordeTra.Plugins.ReportsManager.Data
                     break;
             }
 
-            return retVal;
+            return retVal?.PluginGUID == pluginId ? retVal : null;
         }
     }
 }
