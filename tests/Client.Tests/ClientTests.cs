@@ -222,6 +222,28 @@ public partial class ClientTests : BunitContext, IAsyncLifetime
 	}
 
 	[Fact]
+	public void Home_page_left_behind_no_longer_opens_the_only_plugin()
+	{
+		var plugins = new FakePluginsService();
+		Services.AddSingleton<IPluginsService>(plugins);
+		_session.Items["accessToken"] = Jwt(Guid.NewGuid().ToString(), UserRole.Operator);
+		var nav = Services.GetRequiredService<NavigationManager>();
+		var cut = Render(b =>
+		{
+			b.OpenComponent<CascadingAuthenticationState>(0);
+			b.AddAttribute(1, "ChildContent", (RenderFragment)(c => { c.OpenComponent<TordeTra.Shell.Client.Pages.Index>(2); c.CloseComponent(); }));
+			b.CloseComponent();
+		});
+		cut.WaitForAssertion(() => Assert.Contains("Plugin?PluginId=", nav.Uri));
+
+		DisposeComponentsAsync().Wait();
+		nav.NavigateTo("other");
+		plugins.Update();
+		Thread.Sleep(300);
+		Assert.EndsWith("/other", nav.Uri);
+	}
+
+	[Fact]
 	public void Lost_hub_shows_the_disconnect_overlay()
 	{
 		_server.Answer("SystemInfo/getAfkDelay", "0");
@@ -255,4 +277,5 @@ class FakePluginsService : IPluginsService
 	public WFRInfo? GetUIPluginFileRevisionInfo(Guid id) => Revision;
 	public Task InitAsync(Blazored.LocalStorage.ILocalStorageService localStorage, ISessionStorageService sessionStorage) => Task.CompletedTask;
 	public bool IsHubConnected() => true;
+	public void Update() => OnPluginsListUpdated?.Invoke();
 }

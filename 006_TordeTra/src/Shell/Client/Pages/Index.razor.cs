@@ -16,7 +16,7 @@ namespace TordeTra.Shell.Client.Pages;
 /// Operators see the home title; anyone not signed in gets the Login component instead.
 /// </summary>
 [Route("/")]
-public class Index: ComponentBase
+public class Index: ComponentBase, IDisposable
 {
 	[Inject] private AuthenticationStateProvider AuthenticationStateProvider { get; set; }
 	[Inject] private ICacheLocalesService CacheTR { get; set; }
@@ -96,6 +96,8 @@ public class Index: ComponentBase
 			}
 		}
 	}
+
+	public void Dispose() => PluginsService.OnPluginsListUpdated -= NotifyPluginsUpdate;
 
 	/// <summary>
 	/// Yields "Plugin?PluginId=&lt;guid&gt;", which binds to Plugin.PluginId through the query
