@@ -156,7 +156,7 @@ namespace TordeTra.Shared.ProxyClients
         #endregion
         public async ValueTask DisposeAsync()
         {
-            await ValueTask.CompletedTask;
+            await Client.DisposeAsync(this);
         }
     }
 }

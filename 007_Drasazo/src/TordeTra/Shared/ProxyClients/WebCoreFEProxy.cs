@@ -184,11 +184,11 @@ namespace TordeTra.Shared.ProxyClients
                 WebCoreMethods.Methods.SendAuthEvent, arg, ct);
         }
         /// <summary>
-        /// Nothing is released here; the hub client held in Client is not disposed by this proxy.
+        /// Removes this proxy's topic handlers; the hub client held in Client stays open.
         /// </summary>
         public async ValueTask DisposeAsync()
         {
-            await ValueTask.CompletedTask;
+            await Client.DisposeAsync(this);
         }
     }
 }
