@@ -9,7 +9,7 @@ using MudBlazor;
 
 namespace TordeTra.Plugins.ReportsManager.Pages
 {
-    public class CreateNewReport : ComponentBase
+    public class CreateNewReport : ComponentBase, IDisposable
     {
         [Inject]
         private ICacheLocalesService CacheTR { get; set; }
@@ -180,7 +180,7 @@ namespace TordeTra.Plugins.ReportsManager.Pages
 
             // The list can be replaced at any time after start-up. InvokeAsync runs the redraw on
             // the renderer's dispatcher, which StateHasChanged requires.
-            Data.OnPluginsListUpdated += (plugins) =>
+            Data.OnPluginsListUpdated += _onPluginsListUpdated = (plugins) =>
             {
                 _plugins = plugins;
                 InvokeAsync(StateHasChanged);
@@ -188,6 +188,10 @@ namespace TordeTra.Plugins.ReportsManager.Pages
 
             base.OnInitialized();
         }
+
+        private Action<List<ReportPlugin>> _onPluginsListUpdated;
+
+        public void Dispose() => Data.OnPluginsListUpdated -= _onPluginsListUpdated;
 
         protected void Plugin_OnClick(ReportPlugin plugin)
         {

@@ -10,7 +10,7 @@ namespace TordeTra.Plugins.ReportsManager.Pages;
 /// Paged, sortable history of report requests. A row whose deletion has been confirmed stays locked
 /// until the next reports-list update.
 /// </summary>
-public class ReportsHistory : ComponentBase
+public class ReportsHistory : ComponentBase, IDisposable
 {
 	MudTable<Data.ReportRequest> _reportsTable { get; set; }
 
@@ -221,7 +221,7 @@ public class ReportsHistory : ComponentBase
 
 		await InvokeAsync(StateHasChanged);
 
-		Data.OnReportsListUpdated += async () =>
+		Data.OnReportsListUpdated += _onReportsListUpdated = async () =>
 		{
 			// The set is cleared before the reload. Otherwise the reloaded rows could still appear
 			// locked.
@@ -238,6 +238,10 @@ public class ReportsHistory : ComponentBase
 		};
 	}
 
+
+	private Action _onReportsListUpdated;
+
+	public void Dispose() => Data.OnReportsListUpdated -= _onReportsListUpdated;
 
 	private async Task<TableData<Data.ReportRequest>> ServerReload(TableState state, CancellationToken cts)
 	{
