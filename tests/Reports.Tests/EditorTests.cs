@@ -117,7 +117,19 @@ public partial class ReportsTests
         cut.WaitForAssertion(() => Assert.StartsWith("/ReportsFiles/getPreviewFile/", cut.Find("embed").GetAttribute("src")), TimeSpan.FromSeconds(30));
         Assert.Empty(cut.FindAll(".mud-dialog"));
         Assert.False(cut.FindAll(".mud-toolbar button")[1].HasAttribute("disabled"));
+
+        // A proxy disposed over the same hub client hears no more of its topics.
+        var heardAfterDispose = 0;
+        proxy.ReportDone += _ => heardAfterDispose++;
         await proxy.DisposeAsync();
+        var next = new ReportsManagerFEProxy(fe);
+        await next.Start();
+        var done = new TaskCompletionSource();
+        next.ReportDone += _ => done.TrySetResult();
+        await next.RequestReport(await next.InitPlugin(Events, 0), EventsParams(false), false);
+        await done.Task.WaitAsync(TimeSpan.FromSeconds(30));
+        Assert.Equal(0, heardAfterDispose);
+        await next.DisposeAsync();
     }
 
     [Fact]
