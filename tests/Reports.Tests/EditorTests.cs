@@ -126,7 +126,10 @@ public partial class ReportsTests
         await next.Start();
         var done = new TaskCompletionSource();
         next.ReportDone += _ => done.TrySetResult();
-        await next.RequestReport(await next.InitPlugin(Events, 0), EventsParams(false), false);
+        // The list asked just before an editor starts (both ask WebCore for the user's permissions) holds up neither.
+        var listed = next.GetPlugins();
+        await next.RequestReport(await next.InitPlugin(Events, 0).WaitAsync(TimeSpan.FromSeconds(10)), EventsParams(false), false);
+        Assert.Contains((await listed).Select(x => x.Id), x => x == Events);
         await done.Task.WaitAsync(TimeSpan.FromSeconds(30));
         Assert.Equal(0, heardAfterDispose);
         await next.DisposeAsync();

@@ -156,7 +156,9 @@ namespace TordeTra.Shared.Plugins.HubClients
 
         private async Task<byte[]> CallMethodBase<RequestType>(MethodsEnumType method, RequestType obj, CancellationToken? ct = null)
         {
-            var tcs = new TaskCompletionSource<byte[]>();
+            // The caller goes on off the hub's receive loop, so a caller that waits for another
+            // reply from this hub does not hold up the loop that would deliver it.
+            var tcs = new TaskCompletionSource<byte[]>(TaskCreationOptions.RunContinuationsAsynchronously);
             var callInfo = new MethodCallInfo(Guid.NewGuid(), tcs, ct);
             // The pending entry is added before anything is sent, so even a fast reply finds it.
             lock (_methodCallInfos)
